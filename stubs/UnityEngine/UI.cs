@@ -1,0 +1,166 @@
+// Stand-in for the game engine's UI system (UnityEngine.UI, UnityEngine.EventSystems, UnityEngine.Events):
+// texts print their new text while shown; buttons take the player's clicks while reachable.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public abstract class UnityEventBase
+    {
+        internal abstract UnityEventBase CloneRemapped(Dictionary<Object, Object> map);
+    }
+
+    public partial class UnityEvent : UnityEventBase
+    {
+        class Call { public Object target; public string method; public object arg; }
+        readonly List<Call> calls = new List<Call>();
+        [NonSerialized] readonly List<UnityAction> listeners = new List<UnityAction>();
+        public void AddListener(UnityAction call) { listeners.Add(call); }
+        /// <summary>A persistent call, as set in the editor: a method on a script, with its argument.</summary>
+        public void AddCall(Object target, string method, object arg = null) { calls.Add(new Call { target = target, method = method, arg = arg }); }
+        public void Invoke()
+        {
+            foreach (Call c in calls.ToList()) if (c.target != null) Engine.CallMethod(c.target, c.method, c.arg);
+            foreach (UnityAction a in listeners.ToList()) a();
+        }
+        internal override UnityEventBase CloneRemapped(Dictionary<Object, Object> map)
+        {
+            UnityEvent e = (UnityEvent)Activator.CreateInstance(GetType());
+            foreach (Call c in calls) e.calls.Add(new Call { target = (Object)Engine.Remap(c.target, map), method = c.method, arg = c.arg });
+            return e;
+        }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public partial class UIBehaviour : MonoBehaviour { }
+
+    public partial class EventSystem : UIBehaviour
+    {
+        public static EventSystem current { get; set; }
+        void Awake() { current = this; }
+    }
+
+    public partial class PointerEventData
+    {
+        public PointerEventData(EventSystem eventSystem) { }
+        public Vector2 position { get; set; }
+    }
+
+    public partial struct RaycastResult
+    {
+        public GameObject gameObject;
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public partial class Graphic : UIBehaviour
+    {
+        public Color color = Color.white;
+        public bool raycastTarget = true;
+        public RectTransform rectTransform { get { return transform as RectTransform; } }
+        public virtual void SetMaterialDirty() { }
+        public virtual void SetVerticesDirty() { }
+        protected virtual void OnPopulateMesh(VertexHelper vh) { }
+    }
+
+    public partial class VertexHelper { public void Clear() { } }
+
+    public partial class MaskableGraphic : Graphic { }
+
+    public partial class Image : MaskableGraphic
+    {
+        public Sprite sprite;
+        float fill = 1f;
+        public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
+    }
+
+    public partial class Text : MaskableGraphic
+    {
+        string value = "";
+        public string text
+        {
+            get { return value; }
+            set
+            {
+                string v = value ?? "";
+                if (v != this.value && go != null && go.activeInHierarchy) Engine.Print("text", name + ": " + v);
+                this.value = v;
+            }
+        }
+    }
+
+    public partial class Selectable : UIBehaviour
+    {
+        public bool interactable = true;
+    }
+
+    public partial class Button : Selectable
+    {
+        public partial class ButtonClickedEvent : Events.UnityEvent { }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+
+        /// <summary>Why a click would not reach this button now, or null when it would.</summary>
+        public string Unreachable()
+        {
+            if (!go.activeInHierarchy) return "not shown";
+            if (!enabled || !interactable) return "not interactable";
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                Canvas c = t.GetComponent<Canvas>();
+                if (c == null) continue;
+                GraphicRaycaster r = t.GetComponent<GraphicRaycaster>();
+                return r != null && r.enabled ? null : "input blocked";
+            }
+            return "not on a canvas";
+        }
+        public void Press() { onClick.Invoke(); }
+    }
+
+    public partial class Slider : Selectable
+    {
+        public float normalizedValue { get; set; }
+    }
+
+    public partial class ScrollRect : UIBehaviour
+    {
+        float vertical = 1f;
+        public float verticalNormalizedPosition { get { return vertical; } set { vertical = Mathf.Clamp01(value); } }
+    }
+
+    public partial class GraphicRaycaster : UIBehaviour
+    {
+        /// <summary>
+        /// The shown graphics of this canvas whose rectangle holds the screen point. A rectangle is the
+        /// RectTransform's size centred on its anchored position, summed up to the canvas, which covers
+        /// the screen with its centre at the screen's centre.
+        /// </summary>
+        public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
+        {
+            if (!enabled) return;
+            Vector2 p = eventData.position - new Vector2(Screen.width / 2f, Screen.height / 2f);
+            foreach (Graphic g in Collect(transform))
+            {
+                if (!g.enabled || !g.raycastTarget || !g.gameObject.activeInHierarchy) continue;
+                RectTransform rt = g.rectTransform;
+                if (rt == null) continue;
+                Vector2 c = new Vector2(0f, 0f);
+                for (Transform t = rt; t != null && t != transform; t = t.parent)
+                    if (t is RectTransform r) c = c + r.anchoredPosition;
+                if (Math.Abs(p.x - c.x) <= rt.sizeDelta.x / 2f && Math.Abs(p.y - c.y) <= rt.sizeDelta.y / 2f)
+                    resultAppendList.Add(new RaycastResult { gameObject = g.gameObject });
+            }
+        }
+        static IEnumerable<Graphic> Collect(Transform t)
+        {
+            foreach (Component c in t.gameObject.components) if (c is Graphic g) yield return g;
+            foreach (Transform ch in t.children) foreach (Graphic g in Collect(ch)) yield return g;
+        }
+    }
+}
