@@ -72,6 +72,7 @@ namespace UnityEngine
         void Enter(string name)
         {
             state = name;
+            Engine.Print("anim", this.name + " " + name);
             pending.Clear();
             if (clips.TryGetValue(name, out List<ClipEvent> l))
                 foreach (ClipEvent e in l) pending.Add(new KeyValuePair<float, ClipEvent>(Time.time + e.delay, e));

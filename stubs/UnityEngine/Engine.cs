@@ -171,7 +171,8 @@ namespace UnityEngine
             if (o is GameObject go)
             {
                 foreach (Transform c in go.transform.children.ToList()) DestroyNow(c.go);
-                foreach (Component c in go.components.ToList()) DestroyNow(c);
+                foreach (Component c in go.components.ToList()) if (!(c is Transform)) DestroyNow(c);
+                go.transform.destroyed = true;
                 go.destroyed = true;
                 if (go.transform.parentValue != null) go.transform.parentValue.children.Remove(go.transform);
             }
@@ -398,6 +399,9 @@ namespace UnityEngine
 
         /// <summary>Input events queued by the player for the next frame.</summary>
         internal static readonly List<Action> frameInput = new List<Action>();
+        public static void QueueInput(Action a) { frameInput.Add(a); }
+        /// <summary>Marks an object and its children as an asset (a prefab): not in the scene, never started.</summary>
+        public static GameObject MakeAsset(GameObject go) { go.isAsset = true; return go; }
         public static event Action BeforeUpdate;
         public static event Action AfterUpdate;
 

@@ -78,7 +78,18 @@ namespace UnityEngine.UI
     {
         public Sprite sprite;
         float fill = 1f;
-        public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
+        /// <summary>A shown bar's fill is printed each time it passes a tenth.</summary>
+        public float fillAmount
+        {
+            get { return fill; }
+            set
+            {
+                float v = Mathf.Clamp01(value);
+                if (Mathf.FloorToInt(v * 10f) != Mathf.FloorToInt(fill * 10f) && go != null && go.activeInHierarchy)
+                    Engine.Print("fill", name + " " + Mathf.FloorToInt(v * 10f) * 10 + "%");
+                fill = v;
+            }
+        }
     }
 
     public partial class Text : MaskableGraphic
@@ -116,10 +127,22 @@ namespace UnityEngine.UI
                 Canvas c = t.GetComponent<Canvas>();
                 if (c == null) continue;
                 GraphicRaycaster r = t.GetComponent<GraphicRaycaster>();
-                return r != null && r.enabled ? null : "input blocked";
+                if (r == null || !r.enabled) return "input blocked";
+                PointerEventData at = new PointerEventData(null) { position = GraphicRaycaster.ScreenPoint(rectTransform_) };
+                foreach (GameObject o in Engine.AllObjects())
+                {
+                    GraphicRaycaster other = o.GetComponent<GraphicRaycaster>();
+                    Canvas oc = o.GetComponent<Canvas>();
+                    if (other == null || oc == null || oc.sortingOrder <= c.sortingOrder || !o.activeInHierarchy) continue;
+                    List<RaycastResult> hits = new List<RaycastResult>();
+                    other.Raycast(at, hits);
+                    if (hits.Count > 0) return "input blocked by " + hits[0].gameObject.name;
+                }
+                return null;
             }
             return "not on a canvas";
         }
+        RectTransform rectTransform_ { get { return transform as RectTransform; } }
         public void Press() { onClick.Invoke(); }
     }
 
@@ -144,18 +167,24 @@ namespace UnityEngine.UI
         public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
             if (!enabled) return;
-            Vector2 p = eventData.position - new Vector2(Screen.width / 2f, Screen.height / 2f);
+            Vector2 p = eventData.position;
             foreach (Graphic g in Collect(transform))
             {
                 if (!g.enabled || !g.raycastTarget || !g.gameObject.activeInHierarchy) continue;
                 RectTransform rt = g.rectTransform;
                 if (rt == null) continue;
-                Vector2 c = new Vector2(0f, 0f);
-                for (Transform t = rt; t != null && t != transform; t = t.parent)
-                    if (t is RectTransform r) c = c + r.anchoredPosition;
+                Vector2 c = ScreenPoint(rt);
                 if (Math.Abs(p.x - c.x) <= rt.sizeDelta.x / 2f && Math.Abs(p.y - c.y) <= rt.sizeDelta.y / 2f)
                     resultAppendList.Add(new RaycastResult { gameObject = g.gameObject });
             }
+        }
+        /// <summary>The screen point at the centre of a UI rectangle.</summary>
+        public static Vector2 ScreenPoint(RectTransform rt)
+        {
+            Vector2 c = new Vector2(Screen.width / 2f, Screen.height / 2f);
+            for (Transform t = rt; t != null && t.GetComponent<Canvas>() == null; t = t.parent)
+                if (t is RectTransform r) c = c + r.anchoredPosition;
+            return c;
         }
         static IEnumerable<Graphic> Collect(Transform t)
         {

@@ -1,0 +1,11 @@
+// Scene "igraR": the level.
+using UnityEngine;
+
+static class GameScene
+{
+    public static void Build()
+    {
+        Engine.Out.WriteLine("[player] the level scene is not laid out yet");
+        Application.Quit();
+    }
+}
