@@ -387,9 +387,9 @@ public class AchievementsScript : MonoBehaviour {
 
 	public static void HammerUsed(){
 		HH++;
-		// The counter is compared before saving and is already incremented, so the check is
-		// against 2. The counters are saved only when an achievement unlocks.
-		if(achivementsData[7] == "H" && HH == 2){ // 3 HAMER-a
+		// The counter is already incremented when compared, so the third use unlocks it. The
+		// counters are saved only when an achievement unlocks.
+		if(achivementsData[7] == "H" && HH == 3){ // 3 HAMER-a
 			achivementsData[7] = "Y";
 			SaveAchievements(); // Snimanje podataka u PlayerPrefs
 			SaveHelp();
@@ -402,7 +402,7 @@ public class AchievementsScript : MonoBehaviour {
 
 	public static void FireballUsed(){
 		HF++;
-		if(achivementsData[8] == "H" && HF == 2){ // 3 FIREBALL-a
+		if(achivementsData[8] == "H" && HF == 3){ // 3 FIREBALL-a
 			achivementsData[8] = "Y";
 			SaveAchievements(); // Snimanje podataka u PlayerPrefs
 			SaveHelp();
@@ -415,7 +415,7 @@ public class AchievementsScript : MonoBehaviour {
 
 	public static void JockerColorUsed(){
 		HJ++;
-		if(achivementsData[9] == "H" && HJ == 2){ // 3 PROMENA BOJE kuglice
+		if(achivementsData[9] == "H" && HJ == 3){ // 3 PROMENA BOJE kuglice
 			achivementsData[9] = "Y";
 			SaveAchievements(); // Snimanje podataka u PlayerPrefs
 			SaveHelp();
@@ -428,7 +428,7 @@ public class AchievementsScript : MonoBehaviour {
 
 	public static void LaserAimUsed(){
 		HL++;
-		if(achivementsData[10] == "H" && HL == 2){ // 3 DUGINA LASER
+		if(achivementsData[10] == "H" && HL == 3){ // 3 DUGINA LASER
 			achivementsData[10] = "Y";
 			SaveAchievements(); // Snimanje podataka u PlayerPrefs
 			SaveHelp();
@@ -441,7 +441,7 @@ public class AchievementsScript : MonoBehaviour {
 
 	public static void ReplaceColorUsed(){
 		HR++;
-		if(achivementsData[11] == "H" && HR == 2){ // 3 PROMENA BOJE LUKA
+		if(achivementsData[11] == "H" && HR == 3){ // 3 PROMENA BOJE LUKA
 			achivementsData[11] = "Y";
 			SaveAchievements(); // Snimanje podataka u PlayerPrefs
 			SaveHelp();
