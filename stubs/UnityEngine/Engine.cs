@@ -408,6 +408,9 @@ namespace UnityEngine
         public static void Frame()
         {
             if (quitRequested) return;
+            // A scene asked for in the last frame loads at the start of this one, before any Start.
+            if (pendingAsync != null && pendingAsync.allowSceneActivation && pendingScene == null) pendingScene = pendingAsync.sceneName;
+            if (pendingScene != null) DoPendingLoad();
             Time.BeginFrame();
             RunStarts();
             fixedAccumulator += Time.deltaTime;
@@ -441,8 +444,6 @@ namespace UnityEngine
                 foreach (Object o in q) DestroyNow(o);
             }
             objects.RemoveAll(g => g.destroyed);
-            if (pendingAsync != null && pendingAsync.allowSceneActivation && pendingScene == null) pendingScene = pendingAsync.sceneName;
-            if (pendingScene != null) DoPendingLoad();
         }
 
         static partial void PhysicsStep(float dt);
