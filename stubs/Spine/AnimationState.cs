@@ -11,6 +11,11 @@ namespace Spine {
         internal bool loop;
         internal float delay, duration, time;
         internal TrackEntry next;
+
+        /// <summary>The animation's name.</summary>
+        public override string ToString () {
+            return name;
+        }
     }
 
     public class AnimationState {
@@ -48,6 +53,11 @@ namespace Spine {
                 last = last.next;
             last.next = entry;
             return entry;
+        }
+
+        /// <summary>The track's current entry, or null when nothing plays on it.</summary>
+        public TrackEntry GetCurrent (int trackIndex) {
+            return trackIndex < tracks.Count ? tracks[trackIndex] : null;
         }
 
         /// <summary>Advances every track by delta seconds, moving on to queued animations as they become due.</summary>
