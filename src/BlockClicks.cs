@@ -38,9 +38,12 @@ public class BlockClicks : MonoBehaviour {
 		StartCoroutine("WaitSetBlockAll", new object[] { delay, block });
 	}
 
+	/// <summary>
+	/// Real time, as the pause menus stop game time right after asking for the delayed unblock.
+	/// </summary>
 	IEnumerator WaitSetBlockAll(object[] args)
 	{
-		yield return new WaitForSeconds((float)args[0]);
+		yield return new WaitForSecondsRealtime((float)args[0]);
 		SetBlockAll((bool)args[1]);
 	}
 }

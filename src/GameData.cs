@@ -388,9 +388,8 @@ public class GameData : MonoBehaviour
             else
             {
                 LifeLeftSec = LifeLeftSec % LifeAddSec;
-                // The clock restarts now and drops the remainder, so the persisted time loses the
-                // partial progress until it is recalculated.
-                LostLifeTime = DateTime.Now;
+                // The clock restarts where the life in progress began, so its progress is kept.
+                LostLifeTime = DateTime.Now.AddSeconds(-LifeLeftSec);
             }
         }
        

@@ -117,24 +117,35 @@ namespace UnityEngine
         float vol = 1f;
         [NonSerialized] bool playing;
         [NonSerialized] float startedAt;
+        [NonSerialized] bool heardSilent;
+        [NonSerialized] static readonly HashSet<AudioSource> changed = new HashSet<AudioSource>();
         public bool isPlaying { get { return playing && (loop || (clip != null && Time.realtimeSinceStartup - startedAt < clip.length)); } }
         public float volume
         {
             get { return vol; }
-            set
-            {
-                float v = Mathf.Clamp01(value);
-                if (isPlaying && ((vol == 0f) != (v == 0f))) Engine.Print("volume", name + " " + v.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
-                vol = v;
-            }
+            set { vol = Mathf.Clamp01(value); changed.Add(this); }
         }
         public void Play()
         {
             playing = true;
             startedAt = Time.realtimeSinceStartup;
-            Engine.Print("sound", name + " (volume " + vol.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + ")");
+            heardSilent = vol == 0f;
+            Engine.Print("sound", name + " (volume " + Format(vol) + ")");
         }
         public void Stop() { playing = false; }
+        static string Format(float v) { return v.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture); }
+
+        /// <summary>At the end of a frame: a playing source that went to or from 0 is printed once.</summary>
+        internal static void PrintVolumeChanges()
+        {
+            foreach (AudioSource s in changed)
+            {
+                if (s.destroyed || !s.isPlaying || (s.vol == 0f) == s.heardSilent) continue;
+                s.heardSilent = s.vol == 0f;
+                Engine.Print("volume", s.name + " " + Format(s.vol));
+            }
+            changed.Clear();
+        }
     }
 
     public partial class Canvas : Behaviour

@@ -124,9 +124,19 @@ namespace UnityEngine
         internal static void ActiveChanged(GameObject root, bool nowActive)
         {
             if (root.IsAsset || building) { return; }
-            if (root.transform is RectTransform) Print("ui", root.name + (nowActive ? " shown" : " hidden"));
             List<GameObject> sub = new List<GameObject>();
             Collect(root.transform, sub);
+            if (root.transform is RectTransform)
+            {
+                Print("ui", root.name + (nowActive ? " shown" : " hidden"));
+                // What the shown object brings into view: its texts.
+                if (nowActive)
+                    foreach (GameObject g in sub)
+                    {
+                        UI.Text t = g.GetComponent<UI.Text>();
+                        if (t != null && t.enabled && g.activeInHierarchy && t.text != "") Print("text", g.name + ": " + t.text);
+                    }
+            }
             foreach (GameObject g in sub)
             {
                 if (nowActive)
@@ -435,6 +445,7 @@ namespace UnityEngine
             AfterUpdate?.Invoke();
             CallAll("LateUpdate");
             ResumeCoroutines(Phase.EndOfFrame);
+            AudioSource.PrintVolumeChanges();
             foreach (var td in timedDestroys.ToList())
                 if (Time.time >= td.Key) { timedDestroys.Remove(td); QueueDestroy(td.Value); }
             while (destroyQueue.Count > 0)

@@ -76,7 +76,23 @@ namespace UnityEngine.UI
 
     public partial class Image : MaskableGraphic
     {
-        public Sprite sprite;
+        Sprite spriteValue;
+        /// <summary>A shown image's new sprite is printed, with its parent's name.</summary>
+        public Sprite sprite
+        {
+            get { return spriteValue; }
+            set
+            {
+                if (value != spriteValue && value != null && enabled && go != null && go.activeInHierarchy) Engine.Print("sprite", Path + ": " + value.name);
+                spriteValue = value;
+            }
+        }
+        string Path { get { return (transform.parent != null ? transform.parent.name + "/" : "") + name; } }
+        internal override void OnEnabledChanged()
+        {
+            base.OnEnabledChanged();
+            if (go != null && go.activeInHierarchy) Engine.Print("ui", Path + (enabled ? " shown" : " hidden"));
+        }
         float fill = 1f;
         /// <summary>A shown bar's fill is printed each time it passes a tenth.</summary>
         public float fillAmount

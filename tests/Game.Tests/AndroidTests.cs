@@ -1,0 +1,184 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Issue 8: the native Android side (NativeSide in stubs/UnityEngine/Android.cs) and WWW.
+public class AndroidTests
+{
+    [Fact]
+    public void StartAdSpeedsTheBarUpShowsAndClosesAndTheMenuIsReached()
+    {
+        using (PlayerRun run = new PlayerRun())
+        {
+            string output = run.Run("wait 3"); // without the ad's answer the bar takes 4.2 s
+            Assert.Contains("[android] answer ZenvirixCMS.HandleOnAdLoaded(1)", output);
+            int menu = output.IndexOf("[scene] loaded Splash");
+            Assert.True(menu > 0);
+            Assert.True(output.IndexOf("[android] ad 1 closed") > menu);
+            Assert.DoesNotContain("[exception]", output);
+        }
+    }
+
+    [Fact]
+    public void BackKeyOnTheMenuShowsTheExitAdThenTheAppQuits()
+    {
+        using (PlayerRun run = new PlayerRun())
+        {
+            string output = run.Run("wait 3; key escape; wait 1");
+            Assert.Contains("[android] currentActivity.ShowExitInterstitial(5)", output);
+            Assert.True(output.IndexOf("[android] ad 5 closed") < output.IndexOf("[app] quit"));
+        }
+    }
+
+    [Fact]
+    public void RemindersAreScheduledAndALaterStartCancelsTheEarlierOnes()
+    {
+        using (PlayerRun run = new PlayerRun())
+        {
+            string first = run.Run("wait 1");
+            Assert.Contains("[notification] #11223310 in 86400 s: You've got one free booster", first);
+            Assert.Contains("[notification] #11223312 in 345600 s:", first);
+            Assert.Contains("[notification] #3 in 212400 s:", first);
+            Assert.DoesNotContain("cancelled", first);
+            string second = run.Run("wait 1");
+            Assert.True(second.IndexOf("[notification] #11223312 cancelled") < second.IndexOf("[notification] #11223310 in 86400 s"));
+        }
+    }
+
+    [Fact]
+    public void BillingAnswersUnpaid()
+    {
+        using (PlayerRun run = new PlayerRun())
+            Assert.Contains("[android] answer ZenvirixAndroidInApps.OnInAppLoad(0#0)", run.Run("wait 1"));
+        GameObject go = new GameObject("x", typeof(ZenvirixAndroidInApps));
+        ZenvirixAndroidInApps inApps = go.GetComponent<ZenvirixAndroidInApps>();
+        try
+        {
+            string output = Capture(() => inApps.BuyInApp("4"));
+            Assert.Contains("[log] Can't buy in-app! 4", output);
+            Assert.DoesNotContain("[android]", output);
+            ZenvirixAndroidInApps.canBuyInApp = true;
+            output = Capture(() => { inApps.BuyInApp("4"); Engine.Frame(); Engine.Frame(); });
+            Assert.Contains("[android] answer ZenvirixAndroidInApps.InAppBought(4#0)", output);
+            NativeSide.BillingPaid = true;
+            output = Capture(() => { inApps.BuyInApp("4"); Engine.Frame(); Engine.Frame(); });
+            Assert.Contains("[android] answer ZenvirixAndroidInApps.InAppBought(OK#4)", output);
+        }
+        finally { ZenvirixAndroidInApps.canBuyInApp = false; NativeSide.BillingPaid = false; Clean(go); }
+    }
+
+    [Fact]
+    public void DisableLogSilencesDebugLog()
+    {
+        GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
+        ((RectTransform)canvas.transform).sizeDelta = new Vector2(720, 1280);
+        GameObject cms = new GameObject("ZenvirixCMS", typeof(ZenvirixCMS));
+        try
+        {
+            Assert.Contains("[log] before", Capture(() => Debug.Log("before")));
+            Assert.Equal("", Capture(() => { cms.SendMessage("DisableLog", "true"); Debug.Log("after"); }));
+        }
+        finally { Debug.logger.logEnabled = true; Clean(canvas, cms); }
+    }
+
+    [Fact]
+    public void ReadyInterstitialIsShownUnlessAdsWereRemoved()
+    {
+        GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
+        ((RectTransform)canvas.transform).sizeDelta = new Vector2(720, 1280);
+        ZenvirixCMS cms = new GameObject("ZenvirixCMS", typeof(ZenvirixCMS)).GetComponent<ZenvirixCMS>();
+        try
+        {
+            string output = Capture(() => { cms.IsInterstitialAvailable(4); for (int i = 0; i < 4; i++) Engine.Frame(); });
+            Assert.Contains("[android] answer ZenvirixCMS.InterstitialStatus(Ready#4)", output);
+            Assert.Contains("[android] currentActivity.ShowInterstitial(4)", output);
+            Assert.Contains("[android] ad 4 closed", output);
+            GameData.RemoveAds = 2;
+            output = Capture(() => { cms.IsInterstitialAvailable(2); for (int i = 0; i < 4; i++) Engine.Frame(); });
+            Assert.Contains("[android] answer ZenvirixCMS.InterstitialStatus(Ready#2)", output);
+            Assert.DoesNotContain("ShowInterstitial", output);
+        }
+        finally { GameData.RemoveAds = 0; Clean(canvas, cms.gameObject); }
+    }
+
+    [Fact]
+    public void NotReadyVideoShowsTheErrorMenuAndPaysNothing()
+    {
+        GameObject canvas = new GameObject("Canvas", typeof(RectTransform), typeof(MenuManager));
+        ((RectTransform)canvas.transform).sizeDelta = new Vector2(720, 1280);
+        GameObject cms = new GameObject("ZenvirixCMS", typeof(ZenvirixCMS));
+        GameObject shopGo = new GameObject("shop");
+        shopGo.SetActive(false);
+        ShopAndTrade shop = shopGo.AddComponent<ShopAndTrade>();
+        shop.MENU_ERROR_MESSAGE = new GameObject("MENU_ERROR_MESSAGE");
+        shop.MENU_ERROR_MESSAGE.SetActive(false);
+        shop.animCoinsBoosters = new GameObject("animCoinsBoosters", typeof(Animator)).GetComponent<Animator>();
+        shop.WatchVideoButtons = new Button[0];
+        FieldInfo reward = typeof(ShopAndTrade).GetField("rewardType", BindingFlags.NonPublic | BindingFlags.Instance);
+        reward.SetValue(shop, ShopAndTrade.RewardType.coins);
+        ShopAndTrade.Instance = shop;
+        int coins = GameData.Coins;
+        try
+        {
+            ZenvirixCMS.bPlayVideoReward = true;
+            cms.SendMessage("VideoRewardStatus", "NotReady#3");
+            Assert.Equal(coins, GameData.Coins);
+            Assert.True(shop.MENU_ERROR_MESSAGE.activeSelf);
+            Assert.Equal(ShopAndTrade.RewardType.none, reward.GetValue(shop));
+        }
+        finally { ShopAndTrade.Instance = null; Clean(canvas, cms, shopGo, shop.MENU_ERROR_MESSAGE, shop.animCoinsBoosters.gameObject); }
+    }
+
+    [Fact]
+    public void WwwRequestGoesToTheServerNamedByGameWwwBase()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        using (HttpListener server = new HttpListener())
+        {
+            server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            server.Start();
+            server.BeginGetContext(r =>
+            {
+                HttpListenerContext c = server.EndGetContext(r);
+                byte[] body = System.Text.Encoding.UTF8.GetBytes("path " + c.Request.Url.PathAndQuery);
+                c.Response.OutputStream.Write(body, 0, body.Length);
+                c.Response.Close();
+            }, null);
+            Environment.SetEnvironmentVariable("GAME_WWW_BASE", "http://127.0.0.1:" + port);
+            try
+            {
+                WWW www = new WWW("https://www.google.com/a?b=1");
+                for (int i = 0; i < 300 && !www.isDone; i++) Engine.Frame();
+                Assert.True(www.isDone);
+                Assert.Null(www.error);
+                Assert.Equal("path /a?b=1", www.text);
+            }
+            finally { Environment.SetEnvironmentVariable("GAME_WWW_BASE", null); }
+        }
+    }
+
+    static string Capture(Action a)
+    {
+        TextWriter old = Engine.Out;
+        bool printing = Engine.Printing;
+        StringWriter w = new StringWriter();
+        Engine.Out = w;
+        Engine.Printing = true;
+        try { a(); } finally { Engine.Out = old; Engine.Printing = printing; }
+        return w.ToString();
+    }
+
+    static void Clean(params GameObject[] gos)
+    {
+        foreach (GameObject g in gos) UnityEngine.Object.Destroy(g);
+        Engine.Frame();
+    }
+}
