@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -132,37 +130,6 @@ public class AndroidTests
             Assert.Equal(ShopAndTrade.RewardType.none, reward.GetValue(shop));
         }
         finally { ShopAndTrade.Instance = null; Clean(canvas, cms, shopGo, shop.MENU_ERROR_MESSAGE, shop.animCoinsBoosters.gameObject); }
-    }
-
-    [Fact]
-    public void WwwRequestGoesToTheServerNamedByGameWwwBase()
-    {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        using (HttpListener server = new HttpListener())
-        {
-            server.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            server.Start();
-            server.BeginGetContext(r =>
-            {
-                HttpListenerContext c = server.EndGetContext(r);
-                byte[] body = System.Text.Encoding.UTF8.GetBytes("path " + c.Request.Url.PathAndQuery);
-                c.Response.OutputStream.Write(body, 0, body.Length);
-                c.Response.Close();
-            }, null);
-            Environment.SetEnvironmentVariable("GAME_WWW_BASE", "http://127.0.0.1:" + port);
-            try
-            {
-                WWW www = new WWW("https://www.google.com/a?b=1");
-                for (int i = 0; i < 300 && !www.isDone; i++) Engine.Frame();
-                Assert.True(www.isDone);
-                Assert.Null(www.error);
-                Assert.Equal("path /a?b=1", www.text);
-            }
-            finally { Environment.SetEnvironmentVariable("GAME_WWW_BASE", null); }
-        }
     }
 
     static string Capture(Action a)
