@@ -375,6 +375,7 @@ public class AchievementsScript : MonoBehaviour {
 
 	public static void SavePoppedBubbles(){ // Snimanje broja izbačenih kuglica
 		PlayerPrefs.SetInt("Data2", bubblesPopped);
+		SaveHelp(); // Game.OnDestroy calls this at the level's end, so the booster uses are kept too
 	}
 
 
@@ -388,7 +389,7 @@ public class AchievementsScript : MonoBehaviour {
 	public static void HammerUsed(){
 		HH++;
 		// The counter is already incremented when compared, so the third use unlocks it. The
-		// counters are saved only when an achievement unlocks.
+		// counters are saved when an achievement unlocks and when the level ends (SavePoppedBubbles).
 		if(achivementsData[7] == "H" && HH == 3){ // 3 HAMER-a
 			achivementsData[7] = "Y";
 			SaveAchievements(); // Snimanje podataka u PlayerPrefs

@@ -78,8 +78,10 @@ public class DailyRewards : UnityEngine.MonoBehaviour {
         } else {
             ((UnityEngine.Behaviour)imageDRCoins).enabled = true;
             txtReward.text = "YOU'VE JUST WON\n300 FREE COINS!";
+            GameData.CoinsToAddStart = GameData.Coins;
             GameData.Coins += 300;
             GameData.SaveLocalDataCoins();
+            ShopAndTrade.Instance.AnimateCountingCoins(300);
         }
         animDailyRewards.SetTrigger("tOpen");
     }

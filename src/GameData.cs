@@ -231,9 +231,10 @@ public class GameData : MonoBehaviour
             listLevels[Game.NIVO].stars = _stars;
         }
 
-        // Finishing the highest unlocked level unlocks the next one with an empty record.
-        // Replaying an older level leaves LevelsData untouched until SaveEndLevel rebuilds it.
-        if ((Game.NIVO + 1 > LastLevel))
+        // Finishing the highest unlocked level unlocks the next one with an empty record; 140 is the
+        // last level, so nothing follows it. Replaying an older level leaves LevelsData untouched
+        // until SaveEndLevel rebuilds it.
+        if ((Game.NIVO + 1 > LastLevel) && Game.NIVO < 140)
         {
             LastLevel = Game.NIVO + 1;
             listLevels.Add(LastLevel, new LevelData() { stars = 0, highScore = 0 });

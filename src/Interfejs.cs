@@ -705,8 +705,8 @@ public class Interfejs: MonoBehaviour
 
 	IEnumerator WaitContinue ()
 	{
-		// Levels are capped at 140: only below that is progress saved and the next level queued
-		// with its level dialog.
+		// Levels are capped at 140: below it the next level is queued with its level dialog; the
+		// last level goes back to the map. Progress is saved either way.
 		if (Game.NIVO < 140) {
 			GameData.SaveEndLevel ();
 			yield return new WaitForSeconds (1f);
@@ -721,6 +721,7 @@ public class Interfejs: MonoBehaviour
 			GameObject.Find ("oblaci").SendMessage ("AnimCloudsIn");
 
 		} else {
+			GameData.SaveEndLevel ();
 			yield return new WaitForSeconds (1f);
 			bShowLevelMenu = false;
 			loadNext = "izbor_nivoa";

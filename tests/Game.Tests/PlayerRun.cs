@@ -1,5 +1,6 @@
 // Runs the built player as a child process with a command script and its own PlayerPrefs file.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using Xunit;
@@ -10,8 +11,9 @@ public sealed class PlayerRun : IDisposable
 {
     public readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
 
-    /// <summary>Starts the player (in scene, or from scene 0), feeds it the commands and returns what it printed.</summary>
-    public string Run(string commands, string scene = null, int seed = 1)
+    /// <summary>Starts the player (in scene, or from scene 0), feeds it the commands and returns what it printed.
+    /// env: more environment variables for the player (e.g. GAME_WWW_BASE).</summary>
+    public string Run(string commands, string scene = null, int seed = 1, IDictionary<string, string> env = null)
     {
         ProcessStartInfo psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll") + (scene != null ? " " + scene : ""))
         {
@@ -22,6 +24,7 @@ public sealed class PlayerRun : IDisposable
         };
         psi.Environment["GAME_PLAYERPREFS"] = PrefsFile;
         psi.Environment["GAME_SEED"] = seed.ToString();
+        if (env != null) foreach (var kv in env) psi.Environment[kv.Key] = kv.Value;
         using (Process p = Process.Start(psi))
         {
             p.StandardInput.Write(commands.Replace("; ", "\n").Replace(";", "\n") + "\n");
