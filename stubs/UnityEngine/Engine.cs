@@ -246,16 +246,7 @@ namespace UnityEngine
         /// <summary>GameObject.SendMessage: every script on the object that has the method.</summary>
         internal static void SendMessage(GameObject go, string method, object value, bool hasArg, SendMessageOptions options)
         {
-            bool received = false;
-            if (go.activeInHierarchy)
-                foreach (Component c in go.components.ToList())
-                {
-                    if (!(c is MonoBehaviour mb) || mb.destroyed) continue;
-                    MethodInfo m = FindMethod(mb.GetType(), method, hasArg);
-                    if (m == null) continue;
-                    received = true;
-                    Invoke(mb, m, value);
-                }
+            bool received = go.activeInHierarchy && Message(go, method, value, hasArg);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + method + " has no receiver!");
         }
