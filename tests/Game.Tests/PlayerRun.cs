@@ -24,6 +24,8 @@ public sealed class PlayerRun : IDisposable
         };
         psi.Environment["GAME_PLAYERPREFS"] = PrefsFile;
         psi.Environment["GAME_SEED"] = seed.ToString();
+        // The connection check goes to this machine, to a port where nothing answers: offline.
+        psi.Environment["GAME_WWW_BASE"] = "http://127.0.0.1:9";
         if (env != null) foreach (var kv in env) psi.Environment[kv.Key] = kv.Value;
         using (Process p = Process.Start(psi))
         {
