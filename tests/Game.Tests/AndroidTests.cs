@@ -49,6 +49,37 @@ public class AndroidTests
     }
 
     [Fact]
+    public void QuittingALevelShowsAd4()
+    {
+        using (PlayerRun run = new PlayerRun())
+        {
+            string output = run.Run("wait 8; click btnPlay; wait 4; click level_001; wait 2; click btnPlayLevel; wait 5; " +
+                "click btnBack; wait 1; click btnQuit_Yes; wait 3");
+            int ask = output.IndexOf("[android] currentActivity.IsInterstitialAvailable(4)");
+            Assert.True(ask > 0);
+            Assert.True(output.IndexOf("[android] answer ZenvirixCMS.InterstitialStatus(Ready#4)") > ask);
+            Assert.True(output.IndexOf("[android] ad 4 closed") < output.LastIndexOf("[scene] loaded izbor_nivoa"));
+            Assert.DoesNotContain("[exception]", output);
+        }
+    }
+
+    [Fact]
+    public void TheExtraLifeVideoGivesALife()
+    {
+        using (PlayerRun run = new PlayerRun())
+        {
+            File.WriteAllText(run.PrefsFile, "TFS\tN\nLevelsData\t1:0*0\nLives\t0\nLLT\t" + DateTime.Now.ToString("s") + "\n");
+            string output = run.Run("wait 8; click btnPlay; wait 4; click btnShopLives; wait 0.5; click btnBuyExtraLife_WatchVideo; wait 1");
+            int video = output.IndexOf("[android] currentActivity.ShowVideoReward(3)");
+            Assert.True(video > output.IndexOf("[android] answer ZenvirixCMS.VideoRewardStatus(Ready#3)"));
+            Assert.True(output.IndexOf("[text] txtLives: 1") > output.IndexOf("VideoRewardStatus(Reward#3)", video));
+            Assert.Contains("[ui] MENU_EXTRA_LIFE hidden", output);
+            Assert.Contains("Lives\t1\n", run.Prefs);
+            Assert.DoesNotContain("[exception]", output);
+        }
+    }
+
+    [Fact]
     public void BillingAnswersUnpaid()
     {
         using (PlayerRun run = new PlayerRun())
