@@ -15,15 +15,17 @@ static class GameScene
 
     public static void Build()
     {
-        // The camera's scripts, added in the order their Start needs: Game first, as Score and
-        // Interfejs read the statics Game.Start sets (bubbles left, level type).
+        // The camera's scripts, in the order their Start and Update need: Cannon before Game, so a
+        // tap that Game's Update spends on the hammer (which turns the cannon back on) is not also
+        // read by the cannon as a shot; Game before Score and Interfejs, as their Start reads the
+        // statics Game.Start sets (bubbles left, level type).
         GameObject cam = B.Obj("Main Camera", null, typeof(Camera));
         cam.tag = "MainCamera";
         cam.transform.localPosition = new Vector3(0f, 0f, -10f);
+        Cannon cannon = cam.AddComponent<Cannon>();
         Game game = cam.AddComponent<Game>();
         Score score = cam.AddComponent<Score>();
         Interfejs ui = cam.AddComponent<Interfejs>();
-        Cannon cannon = cam.AddComponent<Cannon>();
         Helpers helpers = cam.AddComponent<Helpers>();
         cam.AddComponent<Pets>();
         cam.AddComponent<Boss>();
@@ -49,6 +51,7 @@ static class GameScene
         B.At("BTS", holder, 0f, 1.2f, typeof(SpriteRenderer));
         game.RotationCenter = B.Obj("RotationCenter", holder, typeof(Rigidbody2D)).transform;
         game.RotationCenter.GetComponent<Rigidbody2D>().gravityScale = 0f;
+        game.RotationCenter.GetComponent<Rigidbody2D>().angularDrag = 4.5f; // a square hit turns the grid ~18°, settling in ~1 s
         // Bubbles below WallBottom lose an ADDB level (rows 0..11 fit above it).
         GameObject wall = B.At("WallBottom", null, 0f, -2.84f);
         B.Obj("WallBottomImg", wall.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>().enabled = false;
@@ -160,6 +163,9 @@ static class GameScene
         game.prefEmptyBubble.GetComponent<Collider2D>().enabled = false;
         game.prefPoz = Slot("Slot");
         game.prefPozRot = Slot("SlotRot");
+        // Under RotationCenter's body a slot's ray hit would report RotationCenter, and Bubble2 could not
+        // switch the slot back on: each rotation slot is its own kinematic body.
+        game.prefPozRot.AddComponent<Rigidbody2D>().isKinematic = true;
 
         foreach (char c in "ABCDEF") Field(game, "prefPet3" + c, Touch("Pet3" + c, "pet", 0.9f));
         game.petsFree = Enumerable.Range(0, 6).Select(i =>
@@ -168,7 +174,12 @@ static class GameScene
             p.GetComponent<Animator>().AddClip("tFree", "StartMove", null, 0.5f);
             return p;
         }).ToArray();
-        game.prefBoss7 = Touch("Boss7", "boss", 1.2f);
+        // The boss covers its B7C cell, the next one and five below them: its collider sits on a child at the
+        // middle cell (a row down, half a cell right), so a shot meets it in the cells around the seven.
+        game.prefBoss7 = B.Prefab("Boss7", typeof(SpriteRenderer));
+        GameObject bossBody = Touch("BossBody", "boss", 1.2f);
+        bossBody.transform.SetParent(game.prefBoss7.transform, false);
+        bossBody.transform.localPosition = new Vector3(Game.R, -Game.RY * Game.R, 0f);
         foreach (string c in new[] { "G", "B", "V", "R", "Y" })
             B.Obj("imgColor" + c, game.prefBoss7.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>().enabled = false;
         foreach (string c in new[] { "Green", "Blue", "Violet", "Red", "Yellow" })
@@ -198,6 +209,7 @@ static class GameScene
         Transform top = B.Rect(B.UI("TopBar", canvas), 0f, 590f, 720f, 100f).transform;
         Transform bottom = B.Rect(B.UI("BottomBar", canvas), 0f, -600f, 720f, 80f).transform;
         foreach (string b in new[] { "btnBack", "btnSettings", "btnShowLevelObjective" }) B.Button(b, top, ui, b);
+        B.Button("btnShopCoins", top, ui, "ShowShopCoins");
         B.Text("GameScore", top, "0");
         GameObject goal = B.Anim(B.Text("txtImgObjective", top).gameObject, "tPulse").gameObject;
         ui.animTxtObjective = goal.GetComponent<Animator>();
@@ -296,11 +308,17 @@ static class GameScene
         Button video = B.Button("btnWatchVideoCoins", m, shop, "ButtonWatchVideoCoinsClicked");
         B.Image("imgVideoNotAvailable", video.transform);
         shop.WatchVideoButtons = new[] { video };
-        // The coins shop (Interfejs.ShowShopCoins cannot open it: its animator is never assigned).
-        shop.MENU_SHOP = Popup(canvas, "MENU_SHOP", ui, "btnGetFreeCoins");
-        B.Text("txtShopCoins", shop.MENU_SHOP.transform);
-        // The video error and the store's message dialog, each closed by its OK.
+        // The coins shop, opened by ShowShopCoins (btnShopCoins on the HUD) or ShowShopCoins2 (btnShopCoins2
+        // here): active at load, Interfejs.Start finds and hides it. btnCloseShop closes it and, as
+        // btnCloseBoosters does, resumes a TIME level's clock.
         MenuManager menus = canvas.GetComponent<MenuManager>();
+        B.Button("btnShopCoins2", m, ui, "ShowShopCoins2");
+        GameObject coinShop = shop.MENU_SHOP = Popup(canvas, "MENU_SHOP", ui, "btnGetFreeCoins");
+        coinShop.SetActive(true);
+        B.Anim(coinShop, "tOpen");
+        B.Text("txtShopCoins", coinShop.transform);
+        B.Button("btnCloseShop", coinShop.transform, menus, "ClosePopUpMenu", coinShop).onClick.AddCall(ui, "btnShopBoostersClose");
+        // The video error and the store's message dialog, each closed by its OK.
         shop.MENU_ERROR_MESSAGE = Popup(canvas, "MENU_ERROR_MESSAGE");
         B.Button("btnCloseErrorMessage", shop.MENU_ERROR_MESSAGE.transform, menus, "ClosePopUpMenu", shop.MENU_ERROR_MESSAGE);
         Transform dialog = (menus.PopUpDialog = Popup(canvas, "PopUpDialog")).transform;

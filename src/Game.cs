@@ -190,6 +190,7 @@ public class Game : MonoBehaviour
 
         Pozicije.Clear();
         raspored.Clear();
+        Boss.bossColors.Clear(); // a boss left alive on an earlier level is no colour on this one
 
         bubblesHolder = GameObject.Find("bubblesHolder").transform;
         YLimitTopStart = bubblesHolder.position.y;
@@ -2740,6 +2741,7 @@ public class Game : MonoBehaviour
         gtimer.TimeLeft = 20.99f;
         gtimer.bPlayWarning = false;
         BubblesLeft++;
+        sc.SetBubblesLeft(); // the counter shows the added bubble at once, not only after the next shot
         gtimer.bPause = false;
         bEndGame = false;
         MainChar.NewState = MainChar.CharacterState.Happy;

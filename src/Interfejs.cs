@@ -115,6 +115,7 @@ public class Interfejs: MonoBehaviour
 		animMenuQUIT = GameObject.Find ("Menu_QUIT").GetComponent<Animator> ();
 		animMenuLevel = GameObject.Find ("Menu_LEVEL").GetComponent<Animator> ();
 		animSettings = GameObject.Find ("Menu_SETTINGS").GetComponent<Animator> ();
+		animShop = GameObject.Find ("MENU_SHOP").GetComponent<Animator> ();
 
 		btnMusicOffImg = GameObject.Find ("btnMusic").transform.FindChild ("imgOff").GetComponent<Image> ();
 		btnSoundOffImg = GameObject.Find ("btnSound").transform.FindChild ("imgOff").GetComponent<Image> ();
@@ -126,6 +127,7 @@ public class Interfejs: MonoBehaviour
 		animMenuQUIT.gameObject.SetActive (false);
 		animBuyMoreTime.gameObject.SetActive (false);
 		animSettings.gameObject.SetActive (false);
+		animShop.gameObject.SetActive (false);
 
 		// bShowLevelMenu is static, so it survives the scene reload and decides whether the goal
 		// dialog opens before play.
