@@ -52,8 +52,6 @@ namespace UnityEngine
         Dictionary<string, List<ClipEvent>> clips = new Dictionary<string, List<ClipEvent>>();
         [NonSerialized] string state = "";
 
-        public string CurrentState { get { return state; } }
-        public bool IsTriggerSet(string name) { return triggers.Contains(name); }
 
         /// <summary>Declares a clip reached by a trigger or state name; its event (if any) calls method after delay seconds.</summary>
         public void AddClip(string triggerOrState, string method = null, object arg = null, float delay = 0f)
@@ -65,7 +63,6 @@ namespace UnityEngine
         public void SetTrigger(string name) { triggers.Add(name); Engine.Animators.Add(this); }
         public void ResetTrigger(string name) { triggers.Remove(name); }
         public void SetBool(string name, bool value) { bools[name] = value; if (value) Enter(name); }
-        public bool GetBool(string name) { return bools.TryGetValue(name, out bool b) && b; }
         public void Play(string stateName) { Play(stateName, -1, 0f); }
         public void Play(string stateName, int layer, float normalizedTime) { Enter(stateName); }
 

@@ -62,14 +62,6 @@ namespace UnityEngine
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null); }
-        public static Object Instantiate(Object original) { return Engine.Clone(original, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object o = Engine.Clone(original, null);
-            Transform t = o is GameObject g ? g.transform : ((Component)o).transform;
-            t.position = position; t.rotation = rotation;
-            return o;
-        }
     }
 
     public sealed partial class GameObject : Object
@@ -208,7 +200,6 @@ namespace UnityEngine
             }
         }
         internal virtual void OnEnabledChanged() { }
-        public bool isActiveAndEnabled { get { return enabledValue && go != null && go.activeInHierarchy; } }
     }
 
     public partial class MonoBehaviour : Behaviour
@@ -234,7 +225,6 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, e, methodName);
         }
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }

@@ -100,16 +100,8 @@ namespace UnityEngine
         internal static long lastId;
         internal static readonly List<Collider2D> colliders = new List<Collider2D>();
         internal static readonly List<Rigidbody2D> bodies = new List<Rigidbody2D>();
-        static readonly int[] ignoredLayers = new int[32];
 
         public static bool queriesHitTriggers { get; set; } = true;
-
-        /// <summary>The layer collision matrix: pairs of these layers neither touch nor trigger.</summary>
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            if (ignore) { ignoredLayers[layer1] |= 1 << layer2; ignoredLayers[layer2] |= 1 << layer1; }
-            else { ignoredLayers[layer1] &= ~(1 << layer2); ignoredLayers[layer2] &= ~(1 << layer1); }
-        }
 
         // ---- queries --------------------------------------------------------------------------------------------
         static IEnumerable<Collider2D> Queried(int layerMask)
@@ -180,7 +172,6 @@ namespace UnityEngine
                     Rigidbody2D ba = owner[i], bb = owner[j];
                     if (ReferenceEquals(ba, bb)) continue; // no body on either side, or the same body
                     Collider2D a = live[i], b = live[j];
-                    if ((ignoredLayers[a.go.layer] & (1 << b.go.layer)) != 0) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     // Solid contacts need a dynamic body; triggers are reported for any body, kinematic ones too.
                     if (!trigger && !(ba != null && ba.Dynamic) && !(bb != null && bb.Dynamic)) continue;
@@ -347,7 +338,7 @@ namespace UnityEngine
                     depth = Math.Min(dx, dy) + circle.radius;
                     return true;
                 }
-                Vector2 q = new Vector2(Mathf.Clamp(l.x, -half.x, half.x), Mathf.Clamp(l.y, -half.y, half.y));
+                Vector2 q = new Vector2(Math.Clamp(l.x, -half.x, half.x), Math.Clamp(l.y, -half.y, half.y));
                 Vector2 off = l - q;
                 float dist = off.magnitude;
                 if (dist >= circle.radius) return false;

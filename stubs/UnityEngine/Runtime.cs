@@ -18,7 +18,6 @@ namespace UnityEngine
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
         public static float deltaTime { get { return inFixed ? fixedDeltaTime : frameDelta; } }
-        public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get { return scale; } set { scale = Math.Max(0f, value); } }
         internal static void BeginFrame()
@@ -43,7 +42,6 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return button == 0 && held && !wasHeld; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && !held && wasHeld; }
-        public static bool GetMouseButton(int button) { return button == 0 && held; }
 
         /// <summary>The player presses or releases the touch at a screen point, from the next frame on.</summary>
         public static void SetTouch(bool down, Vector3 screenPosition) { nextHeld = down; nextPosition = screenPosition; }
@@ -67,7 +65,6 @@ namespace UnityEngine
         public static string loadedLevelName { get { return Engine.loadedScene; } }
         public static int loadedLevel { get { return Engine.loadedSceneIndex; } }
         public static void LoadLevel(string name) { Engine.RequestLoad(name); }
-        public static void LoadLevel(int index) { Engine.RequestLoad(Engine.SceneName(index) ?? index.ToString()); }
         public static AsyncOperation LoadLevelAsync(int index) { return LoadLevelAsync(Engine.SceneName(index) ?? index.ToString()); }
         public static AsyncOperation LoadLevelAsync(string name)
         {
@@ -95,7 +92,6 @@ namespace UnityEngine
         bool allow = true;
         public bool allowSceneActivation { get { return allow; } set { allow = value; } }
         public bool isDone { get { return Engine.loadedScene == sceneName && Engine.pendingAsync != this; } }
-        public float progress { get { return allow ? 1f : 0.9f; } }
     }
 
     public interface ILogger { bool logEnabled { get; set; } }
@@ -153,7 +149,6 @@ namespace UnityEngine
             return b.ToString();
         }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue)
         {
