@@ -1,17 +1,14 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // Issue 6: the five boosters and the booster shop. One whole job per booster through the player (level 1,
 // the joker on boss level 20), then the rules in this process on level 1 (as LevelTests does).
-public class BoosterTests : IDisposable
+public class BoosterTests : InProcessLevel
 {
     const string Level1 = "wait 8; click btnPlay; wait 4; click level_001; wait 2; click btnPlayLevel; wait 5; ";
-    readonly TextWriter savedOut = Engine.Out;
-    readonly StringWriter log = new StringWriter();
 
     [Fact]
     public void AFireballBurnsStraightThroughToTheTopRow()
@@ -214,55 +211,14 @@ public class BoosterTests : IDisposable
         }
     }
 
-    static bool registered;
-
     /// <summary>Loads level 1 with one of each booster and runs it for the given time (3.5 s: the boosters
-    /// take clicks). The objects of scene 0 are made once per process (LevelTests may have made them).</summary>
+    /// take clicks).</summary>
     void Play(float seconds = 3.5f)
     {
-        if (!registered)
-        {
-            Assembly player = Assembly.Load("Player");
-            Engine.RegisterScene("BoosterTestsStart", () =>
-            {
-                new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).GetComponent<RectTransform>().sizeDelta = new Vector2(720f, 1280f);
-                player.GetType("Persistent").GetMethod("Build").Invoke(null, null);
-            });
-            Engine.RegisterScene("igraR", () => player.GetType("GameScene").GetMethod("Build").Invoke(null, null));
-            Engine.RegisterScene("BoosterTestsEnd", () => { });
-            registered = true;
-        }
-        if (GameObject.Find("AUDIO") == null)
-        {
-            string prefs = Path.Combine(Path.GetTempPath(), "booster-tests-prefs.txt");
-            File.Delete(prefs);
-            Environment.SetEnvironmentVariable("GAME_PLAYERPREFS", prefs);
-            PlayerPrefs.Reload();
-            Engine.Out = TextWriter.Null; // scene 0's native answers
-            Engine.LoadScene("BoosterTestsStart");
-            Engine.RunSeconds(1f);
-        }
+        Boot();
         foreach (string k in new[] { "HLJC", "HLFBL", "HLCL", "HLLA", "HLH" }) PlayerPrefs.SetInt(k, 1);
-        Engine.Out = log;
-        Game.NIVO = 1;
-        Game.bLoadSplash = false;
-        Interfejs.bShowLevelMenu = false;
-        Engine.LoadScene("igraR");
-        Engine.RunSeconds(seconds);
-        Assert.NotNull(GameObject.Find("BULLET"));
+        Play(1, seconds);
     }
 
     static Helpers H() { return Camera.main.GetComponent<Helpers>(); }
-
-    void Done()
-    {
-        Assert.DoesNotContain("[exception]", log.ToString());
-        Assert.DoesNotContain("has no receiver", log.ToString());
-    }
-
-    public void Dispose()
-    {
-        if (registered) Engine.LoadScene("BoosterTestsEnd");
-        Engine.Out = savedOut;
-    }
 }

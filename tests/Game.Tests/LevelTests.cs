@@ -1,18 +1,13 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // Issue 4: a NORMAL level played from the map. The rule tests run the level scene in this process on
 // level 1's grid (rows 0-2, 11/10/11 bubbles), recoloured by hand, and snap a shot into the slot
 // below row 2's columns 5 and 6 the way a shot that reaches the grid is snapped (Bubble2.Sudar).
-public class LevelTests : IDisposable
+public class LevelTests : InProcessLevel
 {
-    static bool booted;
-    readonly TextWriter savedOut = Engine.Out;
-    readonly StringWriter log = new StringWriter();
 
     [Fact]
     public void ALevelFromTheMapIsPlayedAndWon()
@@ -151,63 +146,10 @@ public class LevelTests : IDisposable
         Done();
     }
 
-    // ---- the level in this process --------------------------------------------------------------
-
-    /// <summary>Loads level 1 (once: the persistent objects of scene 0) and waits until a shot is loaded.</summary>
-    void Play()
-    {
-        if (!booted)
-        {
-            string prefs = Path.Combine(Path.GetTempPath(), "level-tests-prefs.txt");
-            File.Delete(prefs);
-            Environment.SetEnvironmentVariable("GAME_PLAYERPREFS", prefs);
-            PlayerPrefs.Reload();
-            Assembly player = Assembly.Load("Player");
-            Engine.RegisterScene("LevelTestsStart", () =>
-            {
-                new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).GetComponent<RectTransform>().sizeDelta = new Vector2(720f, 1280f);
-                player.GetType("Persistent").GetMethod("Build").Invoke(null, null);
-            });
-            Engine.RegisterScene("igraR", () => player.GetType("GameScene").GetMethod("Build").Invoke(null, null));
-            Engine.RegisterScene("LevelTestsEnd", () => { });
-            Engine.Out = TextWriter.Null; // scene 0's native answers, meant for its start interstitial
-            Engine.LoadScene("LevelTestsStart");
-            Engine.RunSeconds(1f);
-            booted = true;
-        }
-        Engine.Out = log;
-        Game.NIVO = 1;
-        Game.bLoadSplash = false;
-        Interfejs.bShowLevelMenu = false;
-        Engine.LoadScene("igraR");
-        Engine.RunSeconds(2f);
-        Assert.NotNull(GameObject.Find("BULLET"));
-    }
-
-    void Done()
-    {
-        Assert.DoesNotContain("[exception]", log.ToString());
-        Assert.DoesNotContain("has no receiver", log.ToString());
-    }
-
-    public void Dispose()
-    {
-        if (booted) Engine.LoadScene("LevelTestsEnd");
-        Engine.Out = savedOut;
-    }
-
     static Bubble2 At(int row, int col) { return Game.raspored.Values.First(b => b.Red == row && b.Kolona == col); }
 
     static void Recolour(int colour) { foreach (Bubble2 b in Game.raspored.Values) b.PrefNo = colour; }
 
     /// <summary>Fires the loaded shot in a colour and snaps it into the slot below row 2's columns 5 and 6.</summary>
-    static void Shoot(int colour)
-    {
-        Bubble2 shot = GameObject.Find("BULLET").GetComponent<Bubble2>();
-        shot.PrefNo = colour;
-        Camera.main.GetComponent<Game>().BC_ShootBubble();
-        Vector3 c5 = At(2, 5).transform.position;
-        shot.transform.position = c5 + new Vector3(Game.R, -Game.RY * Game.R, 0f);
-        shot.Sudar();
-    }
+    static void Shoot(int colour) { Shoot(colour, At(2, 5).transform.position + new Vector3(Game.R, -Game.RY * Game.R, 0f)); }
 }

@@ -2,17 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // Issue 5: the level types and special cells. Each whole job is played from the map on a shipped level (2 PET,
 // 3 TIME, 4 ROTATION, 5 ADDB, 6 TNT/DB/ST, 20 BOSS); the seed picks shot colours that fit the aim. The rule
 // tests run the level scene in this process.
-public class LevelTypeTests : IDisposable
+public class LevelTypeTests : InProcessLevel
 {
-    readonly TextWriter savedOut = Engine.Out;
-    readonly StringWriter log = new StringWriter();
 
     /// <summary>Plays level n from the map on a new game with levels 1..n open.</summary>
     static string FromMap(int n, string commands, int seed = 1)
@@ -180,65 +177,8 @@ public class LevelTypeTests : IDisposable
 
     // ---- the level in this process ----------------------------------------------------------------
 
-    static bool registered;
-
-    /// <summary>Loads level n (the objects of scene 0 once per process: other tests may have made them)
-    /// and waits until a shot is loaded.</summary>
-    void Play(int n)
-    {
-        if (!registered)
-        {
-            Assembly player = Assembly.Load("Player");
-            Engine.RegisterScene("LevelTypeTestsStart", () =>
-            {
-                new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).GetComponent<RectTransform>().sizeDelta = new Vector2(720f, 1280f);
-                player.GetType("Persistent").GetMethod("Build").Invoke(null, null);
-            });
-            Engine.RegisterScene("igraR", () => player.GetType("GameScene").GetMethod("Build").Invoke(null, null));
-            Engine.RegisterScene("LevelTypeTestsEnd", () => { });
-            registered = true;
-        }
-        if (GameObject.Find("AUDIO") == null)
-        {
-            string prefs = Path.Combine(Path.GetTempPath(), "level-type-tests-prefs.txt");
-            File.Delete(prefs);
-            Environment.SetEnvironmentVariable("GAME_PLAYERPREFS", prefs);
-            PlayerPrefs.Reload();
-            Engine.Out = TextWriter.Null; // scene 0's native answers
-            Engine.LoadScene("LevelTypeTestsStart");
-            Engine.RunSeconds(1f);
-        }
-        Engine.Out = log;
-        Game.NIVO = n;
-        Game.bLoadSplash = false;
-        Interfejs.bShowLevelMenu = false;
-        Engine.LoadScene("igraR");
-        Engine.RunSeconds(3f); // ADDB has its next row ready
-        Assert.NotNull(GameObject.Find("BULLET"));
-    }
-
-    void Done()
-    {
-        Assert.DoesNotContain("[exception]", log.ToString());
-        Assert.DoesNotContain("has no receiver", log.ToString());
-    }
-
-    public void Dispose()
-    {
-        if (registered) Engine.LoadScene("LevelTypeTestsEnd");
-        Engine.Out = savedOut;
-    }
+    /// <summary>Loads level n and waits until a shot is loaded (and ADDB has its next row ready).</summary>
+    void Play(int n) { Play(n, 3f); }
 
     static Game G() { return Camera.main.GetComponent<Game>(); }
-
-    /// <summary>Fires the loaded shot in a colour and snaps it into the slot at a place, as a shot that
-    /// reaches the grid is snapped (Bubble2.Sudar).</summary>
-    static void Shoot(int colour, Vector3 place)
-    {
-        Bubble2 shot = GameObject.Find("BULLET").GetComponent<Bubble2>();
-        shot.PrefNo = colour;
-        G().BC_ShootBubble();
-        shot.transform.position = place;
-        shot.Sudar();
-    }
 }
