@@ -116,7 +116,6 @@ namespace UnityEngine
                     Answer(3, CMS, "VideoRewardStatus", "Reward#" + id);
                     break;
                 case "GetCurrentTimeFromServer": Answer(1, CMS, "CurrentTime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)); break;
-                case "getValueFromServer": Answer(1, CMS, "ReturnedValueFromServer", "0#" + id + "#" + a[1]); break;
                 case "BuyInApp": Answer(1, InApps, "InAppBought", BillingPaid ? "OK#" + id : id + "#0"); break;
                 case "SendNotification":
                     Engine.Print("notification", "#" + a[a.Length - 1] + " in " + id + " s: " + string.Join(" - ", a.Skip(1).Take(a.Length - 2)));
