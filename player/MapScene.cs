@@ -157,7 +157,9 @@ static class MapScene
     {
         GameObject p = Put(B.UI("DailyRewards", ui, typeof(DailyRewards)), 0f, 2000f);
         DailyRewards dr = p.GetComponent<DailyRewards>();
-        dr.animDailyRewards = B.Anim(p, "tOpen", "tClose");
+        dr.animDailyRewards = B.Anim(p);
+        dr.animDailyRewards.AddMove("tOpen", new Vector2(0f, 0f));
+        dr.animDailyRewards.AddMove("tClose", new Vector2(0f, 2000f));
         for (int i = 1; i <= 3; i++)
         {
             GameObject chest = B.Obj("TreasureChest" + i, p.transform, typeof(SpriteRenderer));
@@ -249,6 +251,7 @@ static class MapScene
     {
         float k = 2f * 8.2f / View;
         canvas.transform.localScale = new Vector3(k, k, 1f);
+        ((RectTransform)canvas.transform).sizeDelta = new Vector2(800f, View); // the screen in canvas units
         return canvas;
     }
 

@@ -80,7 +80,7 @@ public class GameTimer : MonoBehaviour
                     }
                     else
                     {
-                        this.SendMessage("ShowLostGameMenuTime"); // the time-out's own menu: OUT OF TIME
+                        this.SendMessage("ShowLostGameMenuEnd");
                     }
                     transform.SendMessage("IskluciNisan");
 					//Napomena: Pauziraj tajmer

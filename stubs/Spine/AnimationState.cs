@@ -20,14 +20,17 @@ namespace Spine {
 
     public class AnimationState {
         readonly Func<string, float> durationOf;
+        readonly Action<string> started;
         readonly List<TrackEntry> tracks = new List<TrackEntry>();
 
         /// <summary>Raised with the track's index when its current animation ends or is replaced.</summary>
         public event StartEndDelegate End;
 
         /// <param name="durationOf">Gives an animation's length in seconds from its name.</param>
-        public AnimationState (Func<string, float> durationOf) {
+        /// <param name="started">Told each animation's name as it starts on a track.</param>
+        public AnimationState (Func<string, float> durationOf, Action<string> started) {
             this.durationOf = durationOf;
+            this.started = started;
         }
 
         /// <summary>Plays the animation now, dropping the track's queue.</summary>
@@ -97,6 +100,7 @@ namespace Spine {
             TrackEntry old = tracks[trackIndex];
             tracks[trackIndex] = entry;
             if (old != null && End != null) End(this, trackIndex);
+            if (entry != null) started(entry.name);
         }
     }
 }

@@ -11,7 +11,7 @@ namespace Spine.Unity {
         public AnimationState state;
 
         public SkeletonAnimation () {
-            state = new AnimationState(DurationOf);
+            state = new AnimationState(DurationOf, animationName => Engine.Print("spine", name + " " + animationName));
         }
 
         float DurationOf (string animationName) {

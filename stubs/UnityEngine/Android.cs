@@ -42,8 +42,6 @@ namespace UnityEngine
         internal const string Activity = "com.unity3d.player.UnityPlayer.currentActivity";
         const string CMS = "ZenvirixCMS", InApps = "ZenvirixAndroidInApps";
         const int StartAdId = 1;
-        /// <summary>Billing answers paid when true. Only a test sets it.</summary>
-        public static bool BillingPaid;
 
         class Later { public int frame; public Action act; }
         static readonly List<Later> queue = new List<Later>();
@@ -90,7 +88,7 @@ namespace UnityEngine
         static void Launch()
         {
             Answer(1, CMS, "OnCMSReady", "true");
-            Answer(1, InApps, "OnInAppLoad", (BillingPaid ? "1" : "0") + "#0");
+            Answer(1, InApps, "OnInAppLoad", "0#0");
             Answer(30, CMS, "HandleOnAdLoaded", StartAdId.ToString());
             Answer(30, CMS, "SetStartInterstitialAvailability", StartAdId.ToString());
         }
@@ -116,7 +114,7 @@ namespace UnityEngine
                     Answer(3, CMS, "VideoRewardStatus", "Reward#" + id);
                     break;
                 case "GetCurrentTimeFromServer": Answer(1, CMS, "CurrentTime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)); break;
-                case "BuyInApp": Answer(1, InApps, "InAppBought", BillingPaid ? "OK#" + id : id + "#0"); break;
+                case "BuyInApp": Answer(1, InApps, "InAppBought", id + "#0"); break;
                 case "SendNotification":
                     Engine.Print("notification", "#" + a[a.Length - 1] + " in " + id + " s: " + string.Join(" - ", a.Skip(1).Take(a.Length - 2)));
                     break;

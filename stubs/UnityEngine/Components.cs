@@ -50,6 +50,7 @@ namespace UnityEngine
         [NonSerialized] readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         [NonSerialized] readonly List<KeyValuePair<float, ClipEvent>> pending = new List<KeyValuePair<float, ClipEvent>>();
         Dictionary<string, List<ClipEvent>> clips = new Dictionary<string, List<ClipEvent>>();
+        Dictionary<string, Vector2> moves = new Dictionary<string, Vector2>();
         [NonSerialized] string state = "";
 
 
@@ -59,6 +60,9 @@ namespace UnityEngine
             if (!clips.TryGetValue(triggerOrState, out List<ClipEvent> l)) clips[triggerOrState] = l = new List<ClipEvent>();
             if (method != null) l.Add(new ClipEvent { method = method, arg = arg, delay = delay });
         }
+
+        /// <summary>Declares that the clip leaves the animator's UI object at this anchored position.</summary>
+        public void AddMove(string triggerOrState, Vector2 anchoredPosition) { AddClip(triggerOrState); moves[triggerOrState] = anchoredPosition; }
 
         public void SetTrigger(string name) { triggers.Add(name); Engine.Animators.Add(this); }
         public void ResetTrigger(string name) { triggers.Remove(name); }
@@ -71,6 +75,7 @@ namespace UnityEngine
             state = name;
             Engine.Print("anim", this.name + " " + name);
             pending.Clear();
+            if (moves.TryGetValue(name, out Vector2 to) && transform is RectTransform rt) rt.anchoredPosition = to;
             if (clips.TryGetValue(name, out List<ClipEvent> l))
                 foreach (ClipEvent e in l) pending.Add(new KeyValuePair<float, ClipEvent>(Time.time + e.delay, e));
             Engine.Animators.Add(this);

@@ -121,6 +121,11 @@ namespace UnityEngine.UI
                 this.value = v;
             }
         }
+        internal override void OnEnabledChanged()
+        {
+            base.OnEnabledChanged();
+            if (enabled && go != null && go.activeInHierarchy && value != "") Engine.Print("text", name + ": " + value);
+        }
     }
 
     public partial class Selectable : UIBehaviour
@@ -145,6 +150,8 @@ namespace UnityEngine.UI
                 GraphicRaycaster r = t.GetComponent<GraphicRaycaster>();
                 if (r == null || !r.enabled) return "input blocked";
                 PointerEventData at = new PointerEventData(null) { position = GraphicRaycaster.ScreenPoint(rectTransform_) };
+                Vector2 half = ((RectTransform)t).sizeDelta * 0.5f;
+                if (Math.Abs(at.position.x - Screen.width / 2f) > half.x || Math.Abs(at.position.y - Screen.height / 2f) > half.y) return "off the screen";
                 foreach (GameObject o in Engine.AllObjects())
                 {
                     GraphicRaycaster other = o.GetComponent<GraphicRaycaster>();

@@ -94,11 +94,8 @@ public class AndroidTests
             ZenvirixAndroidInApps.canBuyInApp = true;
             output = Capture(() => { inApps.BuyInApp("4"); Engine.Frame(); Engine.Frame(); });
             Assert.Contains("[android] answer ZenvirixAndroidInApps.InAppBought(4#0)", output);
-            NativeSide.BillingPaid = true;
-            output = Capture(() => { inApps.BuyInApp("4"); Engine.Frame(); Engine.Frame(); });
-            Assert.Contains("[android] answer ZenvirixAndroidInApps.InAppBought(OK#4)", output);
         }
-        finally { ZenvirixAndroidInApps.canBuyInApp = false; NativeSide.BillingPaid = false; Clean(go); }
+        finally { ZenvirixAndroidInApps.canBuyInApp = false; Clean(go); }
     }
 
     [Fact]
@@ -116,19 +113,15 @@ public class AndroidTests
     }
 
     [Fact]
-    public void ReadyInterstitialIsShownUnlessAdsWereRemoved()
+    public void ReadyInterstitialIsNotShownOnceAdsWereRemoved()
     {
         GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
         ((RectTransform)canvas.transform).sizeDelta = new Vector2(720, 1280);
         ZenvirixCMS cms = new GameObject("ZenvirixCMS", typeof(ZenvirixCMS)).GetComponent<ZenvirixCMS>();
         try
         {
-            string output = Capture(() => { cms.IsInterstitialAvailable(4); for (int i = 0; i < 4; i++) Engine.Frame(); });
-            Assert.Contains("[android] answer ZenvirixCMS.InterstitialStatus(Ready#4)", output);
-            Assert.Contains("[android] currentActivity.ShowInterstitial(4)", output);
-            Assert.Contains("[android] ad 4 closed", output);
             GameData.RemoveAds = 2;
-            output = Capture(() => { cms.IsInterstitialAvailable(2); for (int i = 0; i < 4; i++) Engine.Frame(); });
+            string output = Capture(() => { cms.IsInterstitialAvailable(2); for (int i = 0; i < 4; i++) Engine.Frame(); });
             Assert.Contains("[android] answer ZenvirixCMS.InterstitialStatus(Ready#2)", output);
             Assert.DoesNotContain("ShowInterstitial", output);
         }

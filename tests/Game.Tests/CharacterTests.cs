@@ -5,21 +5,19 @@ using Xunit;
 // Issue 9: a character plays its reaction once through its SkeletonAnimation, then is back on idle.
 public class CharacterTests
 {
-    [Theory]
-    [InlineData(MainChar.CharacterState.Happy, "happy")]
-    [InlineData(MainChar.CharacterState.Shoot, "shoot")]
-    public void MainCharIsBackOnIdleAfterItsReaction(MainChar.CharacterState reaction, string animation)
+    [Fact]
+    public void MainCharIsBackOnIdleAfterItsReaction()
     {
         GameObject go = new GameObject("glavni_lik");
         SkeletonAnimation skeleton = go.AddComponent<SkeletonAnimation>();
-        skeleton.durations[animation] = 0.5f;
+        skeleton.durations["happy"] = 0.5f;
         go.AddComponent<MainChar>();
         int ends = 0;
         skeleton.state.End += delegate { ends++; };
-        MainChar.NewState = reaction;
+        MainChar.NewState = MainChar.CharacterState.Happy;
 
         Engine.Frame(); // Start, then Update plays the reaction with idle queued after it
-        Assert.Equal(animation, skeleton.state.GetCurrent(0).ToString());
+        Assert.Equal("happy", skeleton.state.GetCurrent(0).ToString());
         for (int i = 0; i < 40; i++) Engine.Frame();
 
         Assert.True(ends > 0);

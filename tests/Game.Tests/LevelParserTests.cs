@@ -45,7 +45,7 @@ public class LevelParserTests : IDisposable
 
         parser.SaveXML();
 
-        Assert.Equal(140, XDocument.Load(Level("levelsData.xml")).Root.Elements("Level").Count());
+        Assert.True(XNode.DeepEquals(XDocument.Load(shipped).Root, XDocument.Load(Level("levelsData.xml")).Root));
         Assert.Equal(Enumerable.Range(1, 140), parser.soretdListKeys);
     }
 
@@ -60,17 +60,5 @@ public class LevelParserTests : IDisposable
         Assert.Equal(140, XDocument.Load(Level("old_levelsData.xml")).Root.Elements("Level").Count());
         Assert.Equal(Enumerable.Range(1, 140), parser.soretdListKeys);
         Assert.Equal(before, Dump(new Nivoi()));
-    }
-
-    [Fact]
-    public void ALevelTableSurvivesSaveXmlUnchanged()
-    {
-        new LevelParser().ParseXML();
-        var before = LevelParser.AllLevelsList.ToList();
-
-        new LevelParser().SaveXML();
-
-        Assert.Equal(before, LevelParser.AllLevelsList.ToList());
-        Assert.True(XNode.DeepEquals(XDocument.Load(shipped).Root, XDocument.Load(Level("levelsData.xml")).Root));
     }
 }

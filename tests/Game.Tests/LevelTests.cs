@@ -22,6 +22,7 @@ public class LevelTests : InProcessLevel
             Assert.Contains("[scene] loaded igraR", output);
             Assert.Contains("[text] txtBubblesLeft: 30", output);
             Assert.Contains("[sound] bubble_shot", output);
+            Assert.Contains("[spine] MainChar shoot", output);
             Assert.Contains("[sound] bubble_match", output);
             Assert.Matches(@"\[text\] GameScore: [1-9]\d", output);
             Assert.Contains("[ui] Menu_WIN shown", output);

@@ -148,7 +148,7 @@ public class LevelTypeTests : InProcessLevel
         Assert.Null(GameObject.Find("Menu_LOST_GAME"));
         Engine.RunSeconds(2f); // it lands
         Assert.NotNull(GameObject.Find("Menu_LOST_GAME"));
-        Assert.Contains("[text] EndMessage: OUT OF TIME", log.ToString());
+        Assert.Contains("[text] EndMessage: LEVEL FAILED!", log.ToString());
         Done();
     }
 

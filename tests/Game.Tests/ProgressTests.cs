@@ -44,13 +44,14 @@ public class ProgressTests
             string first = Check(run.Run(ToMap + "click btnChest2; wait 4; click btnDailyRewardClose; wait 1"));
             Assert.Contains("[anim] DailyRewards tOpen", first);
             Assert.Contains("[anim] TreasureChest2 tOpenChest", first);
-            Assert.Contains("[ui] RewardDisplay shown", first);
+            Assert.Contains("[ui] RewardDisplay shown\n[text] txtReward: YOU'VE JUST WON\nA FREE BOOSTER!", first);
             Assert.Contains("[anim] DailyRewards tClose", first);
             Assert.Contains(Day(0, 2), run.Prefs);
             Assert.Equal(8, Boosters(run.Prefs)); // one more than the first 1+1+1+2+2
 
-            string second = Check(run.Run(ToMap + "wait 1"));
+            string second = Check(run.Run(ToMap + "click btnChest1; wait 1"));
             Assert.DoesNotContain("DailyRewards tOpen", second);
+            Assert.Contains("[player] btnChest1 not reachable: off the screen", second);
             Assert.Contains(Day(0, 2), run.Prefs);
         }
     }
