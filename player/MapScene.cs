@@ -1,6 +1,7 @@
-// Scene "izbor_nivoa": the level map. CanvasBG holds the scrolled map (ScrollAll and its content: map
-// pieces, the 140 level buttons, the markers, the scroll and ambient-sound marks); CanvasUI holds the
-// HUD (Menu_UI), the level dialog, the daily rewards and the popups (under "Canvas", with MenuManager).
+// Scene "izbor_nivoa": the level map. CanvasBG holds the scrolled map (ScrollAll with its scroll bar and
+// its content: map pieces, the 140 level buttons, the markers, the scroll and ambient-sound marks);
+// CanvasUI holds the HUD (Menu_UI), the level dialog, the daily rewards and the popups (under "Canvas",
+// with MenuManager).
 // Map places are in canvas units (the screen is 800 wide); the canvases are scaled to world units so
 // that the screen is 16.4 units tall, as the camera sees it.
 using System.Linq;
@@ -53,6 +54,7 @@ static class MapScene
         sr.verticalNormalizedPosition = 0f; // the map opens at its bottom
         sr.content = (RectTransform)Put(B.UI("Content", all.transform), 0f, 0f, 800f, Height).transform;
         Transform content = sr.content;
+        Put(B.UI("ScrBar", all.transform, typeof(Slider), typeof(ScrBar)), 390f, 0f); // the map's scroll bar, at the right edge
 
         // Map pieces bottom to top; each is shown only near the view (IzborNivoa.UpdateMapsVisibility).
         map.Maps = Enumerable.Range(1, 7).Select(i => Put(Img("Map" + i, content).gameObject, 0f, (i - 1) * Height / 7f)).ToArray();

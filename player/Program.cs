@@ -4,6 +4,7 @@
 //   click NAME   press the UI button on the object NAME
 //   tap X Y      touch the screen at world point (X, Y) and release there a few frames later
 //   key escape   the device's back key
+//   scroll V     drag the shown scroll view to position V (0 bottom, 1 top)
 // At the end of input the application quits.
 using System;
 using System.Globalization;
@@ -50,6 +51,9 @@ static class Program
             case "tap":
                 Tap(float.Parse(cmd[1], CultureInfo.InvariantCulture), float.Parse(cmd[2], CultureInfo.InvariantCulture));
                 break;
+            case "scroll":
+                Scroll(cmd);
+                break;
             case "key":
                 if (cmd.Length > 1 && cmd[1] == "escape") { Input.PressKey(KeyCode.Escape); Engine.Frame(); }
                 else Engine.Out.WriteLine("[player] unknown key");
@@ -71,6 +75,21 @@ static class Program
             string why = button.Unreachable();
             if (why != null) Engine.Out.WriteLine("[player] " + name + " not reachable: " + why);
             else button.Press();
+        });
+        Engine.Frame();
+    }
+
+    /// <summary>Drags the shown scroll view to position V in the next frame, if a finger can reach it.</summary>
+    static void Scroll(string[] cmd)
+    {
+        ScrollRect view = Engine.AllObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<ScrollRect>()).FirstOrDefault(s => s != null);
+        if (view == null) { Engine.Out.WriteLine("[player] nothing to scroll"); Engine.Frame(); return; }
+        float v = float.Parse(cmd[1], CultureInfo.InvariantCulture);
+        Engine.QueueInput(() =>
+        {
+            string why = view.Unreachable();
+            if (why != null) Engine.Out.WriteLine("[player] " + view.name + " not reachable: " + why);
+            else view.verticalNormalizedPosition = v;
         });
         Engine.Frame();
     }

@@ -38,7 +38,37 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-    public partial class UIBehaviour : MonoBehaviour { }
+    public partial class UIBehaviour : MonoBehaviour
+    {
+        /// <summary>Why the player's finger would not reach this object (a button, a scroll view) now, or null when it would.</summary>
+        public string Unreachable()
+        {
+            if (!go.activeInHierarchy) return "not shown";
+            if (!enabled || this is UI.Selectable s && !s.interactable) return "not interactable";
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                Canvas c = t.GetComponent<Canvas>();
+                if (c == null) continue;
+                UI.GraphicRaycaster r = t.GetComponent<UI.GraphicRaycaster>();
+                if (r == null || !r.enabled) return "input blocked";
+                PointerEventData at = new PointerEventData(null) { position = UI.GraphicRaycaster.ScreenPoint(rectTransform_) };
+                Vector2 half = ((RectTransform)t).sizeDelta * 0.5f;
+                if (Math.Abs(at.position.x - Screen.width / 2f) > half.x || Math.Abs(at.position.y - Screen.height / 2f) > half.y) return "off the screen";
+                foreach (GameObject o in Engine.AllObjects())
+                {
+                    UI.GraphicRaycaster other = o.GetComponent<UI.GraphicRaycaster>();
+                    Canvas oc = o.GetComponent<Canvas>();
+                    if (other == null || oc == null || oc.sortingOrder <= c.sortingOrder || !o.activeInHierarchy) continue;
+                    List<RaycastResult> hits = new List<RaycastResult>();
+                    other.Raycast(at, hits);
+                    if (hits.Count > 0) return "input blocked by " + hits[0].gameObject.name;
+                }
+                return null;
+            }
+            return "not on a canvas";
+        }
+        RectTransform rectTransform_ { get { return transform as RectTransform; } }
+    }
 
     public partial class EventSystem : UIBehaviour
     {
@@ -138,34 +168,6 @@ namespace UnityEngine.UI
         public partial class ButtonClickedEvent : Events.UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
 
-        /// <summary>Why a click would not reach this button now, or null when it would.</summary>
-        public string Unreachable()
-        {
-            if (!go.activeInHierarchy) return "not shown";
-            if (!enabled || !interactable) return "not interactable";
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                Canvas c = t.GetComponent<Canvas>();
-                if (c == null) continue;
-                GraphicRaycaster r = t.GetComponent<GraphicRaycaster>();
-                if (r == null || !r.enabled) return "input blocked";
-                PointerEventData at = new PointerEventData(null) { position = GraphicRaycaster.ScreenPoint(rectTransform_) };
-                Vector2 half = ((RectTransform)t).sizeDelta * 0.5f;
-                if (Math.Abs(at.position.x - Screen.width / 2f) > half.x || Math.Abs(at.position.y - Screen.height / 2f) > half.y) return "off the screen";
-                foreach (GameObject o in Engine.AllObjects())
-                {
-                    GraphicRaycaster other = o.GetComponent<GraphicRaycaster>();
-                    Canvas oc = o.GetComponent<Canvas>();
-                    if (other == null || oc == null || oc.sortingOrder <= c.sortingOrder || !o.activeInHierarchy) continue;
-                    List<RaycastResult> hits = new List<RaycastResult>();
-                    other.Raycast(at, hits);
-                    if (hits.Count > 0) return "input blocked by " + hits[0].gameObject.name;
-                }
-                return null;
-            }
-            return "not on a canvas";
-        }
-        RectTransform rectTransform_ { get { return transform as RectTransform; } }
         public void Press() { onClick.Invoke(); }
     }
 

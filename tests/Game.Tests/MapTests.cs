@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 // Issue 3: the level map.
@@ -30,6 +31,21 @@ public class MapTests
             Assert.Contains("[text] txtLevel: LEVEL 2\nGoal:\nRescue the pets!", output);
             Assert.Contains("[anim] MenuLevel tDown", output);
             Assert.Contains("[anim] MenuLevel tUp", output);
+        }
+    }
+
+    [Fact]
+    public void ScrollingTheMapDownBringsItsFirstLevelsIntoReach()
+    {
+        using (PlayerRun run = new PlayerRun())
+        {
+            string open = string.Join(";", Enumerable.Range(1, 40).Select(n => n + ":100*1"));
+            string output = Run(run, "click level_002; wait 1; scroll 0; wait 1; click level_002; wait 2", "LevelsData\t" + open);
+            string[] parts = output.Split("> scroll 0");
+            Assert.Contains("[player] level_002 not reachable: off the screen", parts[0]);
+            Assert.Contains("[ui] Map4 hidden", parts[1]);
+            Assert.Contains("[volume] amb_desert 0\n", parts[1]);
+            Assert.Contains("[text] txtLevel: LEVEL 2", parts[1]);
         }
     }
 
