@@ -375,7 +375,6 @@ public class AchievementsScript : MonoBehaviour {
 
 	public static void SavePoppedBubbles(){ // Snimanje broja izbačenih kuglica
 		PlayerPrefs.SetInt("Data2", bubblesPopped);
-		SaveHelp(); // Game.OnDestroy calls this at the level's end, so the booster uses are kept too
 	}
 
 
@@ -388,8 +387,8 @@ public class AchievementsScript : MonoBehaviour {
 
 	public static void HammerUsed(){
 		HH++;
-		// The counter is already incremented when compared, so the third use unlocks it. The
-		// counters are saved when an achievement unlocks and when the level ends (SavePoppedBubbles).
+		SaveHelp(); // every use is kept, so the uses add up over levels and starts
+		// The counter is already incremented when compared, so the third use unlocks it.
 		if(achivementsData[7] == "H" && HH == 3){ // 3 HAMER-a
 			achivementsData[7] = "Y";
 			SaveAchievements(); // Snimanje podataka u PlayerPrefs
@@ -403,6 +402,7 @@ public class AchievementsScript : MonoBehaviour {
 
 	public static void FireballUsed(){
 		HF++;
+		SaveHelp();
 		if(achivementsData[8] == "H" && HF == 3){ // 3 FIREBALL-a
 			achivementsData[8] = "Y";
 			SaveAchievements(); // Snimanje podataka u PlayerPrefs
@@ -416,6 +416,7 @@ public class AchievementsScript : MonoBehaviour {
 
 	public static void JockerColorUsed(){
 		HJ++;
+		SaveHelp();
 		if(achivementsData[9] == "H" && HJ == 3){ // 3 PROMENA BOJE kuglice
 			achivementsData[9] = "Y";
 			SaveAchievements(); // Snimanje podataka u PlayerPrefs
@@ -429,6 +430,7 @@ public class AchievementsScript : MonoBehaviour {
 
 	public static void LaserAimUsed(){
 		HL++;
+		SaveHelp();
 		if(achivementsData[10] == "H" && HL == 3){ // 3 DUGINA LASER
 			achivementsData[10] = "Y";
 			SaveAchievements(); // Snimanje podataka u PlayerPrefs
@@ -442,6 +444,7 @@ public class AchievementsScript : MonoBehaviour {
 
 	public static void ReplaceColorUsed(){
 		HR++;
+		SaveHelp();
 		if(achivementsData[11] == "H" && HR == 3){ // 3 PROMENA BOJE LUKA
 			achivementsData[11] = "Y";
 			SaveAchievements(); // Snimanje podataka u PlayerPrefs

@@ -71,7 +71,7 @@ public class AmbientSound : MonoBehaviour {
 			bMute = false;
 
 			if (fadeIn < 1) {
-				fadeIn += Time.deltaTime*2;
+				fadeIn += 0.2f*2; // one step of the 0.2 s repeat, so the fade-in takes half a second
 			} else {
 				fadeIn = 1f;
 			}

@@ -103,9 +103,11 @@ public class Clouds : UnityEngine.MonoBehaviour {
         }
     }
     /// <summary>
-    /// Saving happens before the 1 s wait, then music stops and the scene loads.
+    /// Saving happens before the 1 s wait, then music stops and the scene loads. The flag is
+    /// cleared, as this object outlives the scene and a later plain cloud-in must not save.
     /// </summary>
     private System.Collections.IEnumerator WaitSave() {
+        bWaitSave = false;
         GameData.SaveEndLevel();
         yield return new UnityEngine.WaitForSeconds(1f);
         UnityEngine.GameObject.Find("AUDIO").GetComponent<Audio>().StopAllMusic();

@@ -110,7 +110,7 @@ public class GameData : MonoBehaviour
 
              Boosters = Helpers.GetBoosters();
              //Add First Boosters
-             if (!PlayerPrefs.HasKey("TFS"))
+             if (!PlayerPrefs.HasKey("Boosters"))
              {
                  PlayerPrefs.SetString("Boosters", Boosters);
              }

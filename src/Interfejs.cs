@@ -1307,13 +1307,13 @@ public class Interfejs: MonoBehaviour
 
 	public void ShowShopCoins ()
 	{
-		if (Game.TipNivoa == "TIME") {
-			gtimer.bPause = true;
-		}
-
 		bShowMenuShop = true;
 		if (bShop2) {
 			UgasiMeni2 ("BOOSTERS");
+		}
+		// Paused after the boosters shop is closed, as closing it lets a TIME level's clock run.
+		if (Game.TipNivoa == "TIME") {
+			gtimer.bPause = true;
 		}
 		animShop.gameObject.SetActive (true);
 		GameObject.Find ("txtShopCoins").GetComponent<Text> ().text ="COINS:"+ GameData.Coins.ToString ();

@@ -230,9 +230,9 @@ public class IzborNivoa : MonoBehaviour {
         }
         // Runs only when LastLevel dropped below the previous call's count, and the field starts
         // at 0, so never on the first call. Levels above LastLevel go back to the locked sprite,
-        // and stars are cleared from LastLevel up to the old count.
+        // and their stars are cleared up to the old count.
         if ( PrethodnoOtvorniNivoi > GameData.LastLevel ) {
-            for ( int i = GameData.LastLevel; i <= PrethodnoOtvorniNivoi; ++i ) {
+            for ( int i = GameData.LastLevel + 1; i <= PrethodnoOtvorniNivoi; ++i ) {
                 Transform tr = GameObject.Find( "level_" + i.ToString().PadLeft( 3, '0' ) ).transform;
                 if ( i > GameData.LastLevel ) {
                     tr.GetComponent<Image>().sprite = spLevelOffButton;

@@ -61,17 +61,17 @@ public class NotifficationsManager : MonoBehaviour {
 
 		notif1.fireDate = System.DateTime.Now.AddSeconds(86400);
 		notif1.alertBody = "You've got one free booster, enter to claim reward!";
-		notif1.applicationIconBadgeNumber = 11223310;
+		notif1.applicationIconBadgeNumber = 1;
 		UnityEngine.iOS.NotificationServices.ScheduleLocalNotification(notif1);
 
 		notif1.fireDate = System.DateTime.Now.AddSeconds(172800);
 		notif1.alertBody = "You've got one free booster, enter to claim reward!";
-		notif1.applicationIconBadgeNumber = 11223311;
+		notif1.applicationIconBadgeNumber = 1;
 		UnityEngine.iOS.NotificationServices.ScheduleLocalNotification(notif1);
 
 		notif1.fireDate = System.DateTime.Now.AddSeconds(345600);
 		notif1.alertBody = "You've got one free booster, enter to claim reward!";
-		notif1.applicationIconBadgeNumber = 11223312;
+		notif1.applicationIconBadgeNumber = 1;
 		UnityEngine.iOS.NotificationServices.ScheduleLocalNotification(notif1);
 		#endif
 		#if UNITY_ANDROID

@@ -12,7 +12,8 @@ public class Notifications : UnityEngine.MonoBehaviour {
         if (iconSuffix == "1") {
             iconSuffix = string.Empty;
         }
-        // 1 day 11 h gives 126000 s; the second value, 2 days 11 h, gives 212400 s.
+        // 1 day 11 h gives 126000 s; the second value, 2 days 11 h, gives 212400 s; the third,
+        // 3 days 11 h, 298800 s.
         var delay = System.DateTime.Today.Add(new System.TimeSpan(1, 11, 0, 0)) - System.DateTime.Today;
         LocalNotificationAndroid.SendNotification1(1, (long)delay.TotalSeconds, "ANIMAL RESCUE BUBBLE SHOOTER", "You've got one free booster, enter to claim reward!", new UnityEngine.Color32((byte)0, (byte)0, (byte)0, (byte)255), true, false, true, "notify_icon_small" + iconSuffix);
         delay = System.DateTime.Today.Add(new System.TimeSpan(2, 11, 0, 0)) - System.DateTime.Today;
@@ -27,7 +28,7 @@ public class Notifications : UnityEngine.MonoBehaviour {
         if (iconSuffix == "1") {
             iconSuffix = string.Empty;
         }
-        // Reuses the second delay, so notifications 2 and 3 share 212400 s.
+        delay = System.DateTime.Today.Add(new System.TimeSpan(3, 11, 0, 0)) - System.DateTime.Today;
         LocalNotificationAndroid.SendNotification1(3, (long)delay.TotalSeconds, "ANIMAL RESCUE BUBBLE SHOOTER", "You've got one free booster, enter to claim reward!", new UnityEngine.Color32((byte)0, (byte)0, (byte)0, (byte)255), true, false, true, "notify_icon_small" + iconSuffix);
     }
     public void NotificationIOS() {

@@ -425,7 +425,7 @@ public class ShopAndTrade : MonoBehaviour
 	/// </summary>
 	public void SetWatchVideoButtons(bool videoAwailable){
 		
-		bool watchVideoAwailable = true;
+		bool watchVideoAwailable = videoAwailable;
 		
 		Color dosturnijaCprt = new Color(1f, 1f, 1f, 0.5f);
 		for(int i = 0; i < WatchVideoButtons.Length; i++)

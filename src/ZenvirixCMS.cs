@@ -145,7 +145,7 @@ public class ZenvirixCMS : MonoBehaviour {
 					{
 						ShopAndTrade.Instance.SetWatchVideoButtons(false);
 					}
-					if(bPlayVideoReward) ShopAndTrade.Instance.FinishWatchingVideoError();
+					if(bPlayVideoReward && ShopAndTrade.Instance != null) ShopAndTrade.Instance.FinishWatchingVideoError();
 					break;
 				case "Started":
 					Debug.Log("VIDEO AD STARTED");

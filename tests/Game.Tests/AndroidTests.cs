@@ -41,7 +41,7 @@ public class AndroidTests
             string first = run.Run("wait 1");
             Assert.Contains("[notification] #11223310 in 86400 s: You've got one free booster", first);
             Assert.Contains("[notification] #11223312 in 345600 s:", first);
-            Assert.Contains("[notification] #3 in 212400 s:", first);
+            Assert.Contains("[notification] #3 in 298800 s:", first);
             Assert.DoesNotContain("cancelled", first);
             string second = run.Run("wait 1");
             Assert.True(second.IndexOf("[notification] #11223312 cancelled") < second.IndexOf("[notification] #11223310 in 86400 s"));
@@ -140,7 +140,11 @@ public class AndroidTests
         shop.MENU_ERROR_MESSAGE = new GameObject("MENU_ERROR_MESSAGE");
         shop.MENU_ERROR_MESSAGE.SetActive(false);
         shop.animCoinsBoosters = new GameObject("animCoinsBoosters", typeof(Animator)).GetComponent<Animator>();
-        shop.WatchVideoButtons = new Button[0];
+        Button video = new GameObject("btnWatchVideoCoins", typeof(RectTransform), typeof(Button)).GetComponent<Button>();
+        GameObject notAvailable = new GameObject("imgVideoNotAvailable", typeof(RectTransform));
+        notAvailable.transform.SetParent(video.transform);
+        notAvailable.SetActive(false);
+        shop.WatchVideoButtons = new[] { video };
         FieldInfo reward = typeof(ShopAndTrade).GetField("rewardType", BindingFlags.NonPublic | BindingFlags.Instance);
         reward.SetValue(shop, ShopAndTrade.RewardType.coins);
         ShopAndTrade.Instance = shop;
@@ -152,8 +156,15 @@ public class AndroidTests
             Assert.Equal(coins, GameData.Coins);
             Assert.True(shop.MENU_ERROR_MESSAGE.activeSelf);
             Assert.Equal(ShopAndTrade.RewardType.none, reward.GetValue(shop));
+            Assert.False(video.enabled); // the video button is off, marked not available
+            Assert.True(notAvailable.activeSelf);
+
+            ShopAndTrade.Instance = null; // no shop in this scene: the request is still dropped
+            ZenvirixCMS.bPlayVideoReward = true;
+            Assert.DoesNotContain("[exception]", Capture(() => cms.SendMessage("VideoRewardStatus", "NotReady#3")));
+            Assert.False(ZenvirixCMS.bPlayVideoReward);
         }
-        finally { ShopAndTrade.Instance = null; Clean(canvas, cms, shopGo, shop.MENU_ERROR_MESSAGE, shop.animCoinsBoosters.gameObject); }
+        finally { ShopAndTrade.Instance = null; ZenvirixCMS.bPlayVideoReward = false; Clean(canvas, cms, shopGo, shop.MENU_ERROR_MESSAGE, shop.animCoinsBoosters.gameObject, video.gameObject); }
     }
 
     static string Capture(Action a)

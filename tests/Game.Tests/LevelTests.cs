@@ -147,6 +147,21 @@ public class LevelTests : InProcessLevel
         Done();
     }
 
+    [Fact]
+    public void OnlyAnExitThatSavesSavesTheLevel()
+    {
+        Play();
+        Interfejs.loadNext = "igraR";
+        GameObject clouds = GameObject.Find("oblaci");
+        clouds.SendMessage("AnimCloudsInSave"); // a retry saves on its way out
+        Engine.RunSeconds(3f);
+        PlayerPrefs.SetString("Coins", "unsaved");
+        clouds.SendMessage("AnimCloudsIn");     // the goal dialog's quit does not
+        Engine.RunSeconds(3f);
+        Assert.Equal("unsaved", PlayerPrefs.GetString("Coins"));
+        Done();
+    }
+
     static Bubble2 At(int row, int col) { return Game.raspored.Values.First(b => b.Red == row && b.Kolona == col); }
 
     static void Recolour(int colour) { foreach (Bubble2 b in Game.raspored.Values) b.PrefNo = colour; }

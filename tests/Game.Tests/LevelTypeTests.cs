@@ -50,9 +50,11 @@ public class LevelTypeTests : InProcessLevel
     public void ATimeLevelRunsOutOfTimeAndSellsMore()
     {
         string output = FromMap(3, "wait 3; click btnBack; wait 4; click btnQuit_No; wait 1; click btnShowLevelObjective; wait 4; "
-            + "click btnLevelObjectiveClick; wait 58; click btnBuyMoreTime_Yes; wait 23; click btnBuyMoreTime_No; wait 2");
+            + "click btnLevelObjectiveClick; wait 1; click btnShopBoosters; wait 1; click btnShopCoins2; wait 4; click btnCloseShop; wait 57; "
+            + "click btnBuyMoreTime_Yes; wait 23; click btnBuyMoreTime_No; wait 2");
         Assert.Contains("[text] txtTimeLeft: TIME: 0:59", output);
-        foreach (string[] menu in new[] { new[] { "btnBack", "btnQuit_No" }, new[] { "btnShowLevelObjective", "btnLevelObjectiveClick" } })
+        foreach (string[] menu in new[] { new[] { "btnBack", "btnQuit_No" }, new[] { "btnShowLevelObjective", "btnLevelObjectiveClick" },
+            new[] { "btnShopBoosters", "btnCloseShop" } })
         {
             int open = output.IndexOf("> wait", output.IndexOf("> click " + menu[0])); // the clock stands while it is open
             Assert.DoesNotContain("txtTimeLeft", output.Substring(open, output.IndexOf("> click " + menu[1]) - open));

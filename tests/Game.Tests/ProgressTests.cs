@@ -125,8 +125,7 @@ public class ProgressTests
         {
             AchievementsScript.HammerUsed();
             AchievementsScript.HammerUsed();
-            AchievementsScript.SavePoppedBubbles(); // the level's end keeps the count for the next visit
-            Assert.Equal("2;0;0;0;0", PlayerPrefs.GetString("Data3"));
+            Assert.Equal("2;0;0;0;0", PlayerPrefs.GetString("Data3")); // each use is kept for the next start
             Assert.False(panel.activeSelf);
             AchievementsScript.HammerUsed();
             Assert.True(panel.activeSelf);
