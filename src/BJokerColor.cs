@@ -794,9 +794,11 @@ public static bool bBossOnlyOne = false;
          // The landing slot index is recorded in Game.rNorm, the same way as in Sudar2.
          pozPl.Clear();
          if(emptP != null)
+         {
             pozPl.Add(emptP.name,emptP);
         //dodaj raspored
-         Game.rNorm = Game.rNorm + emptP.name.Remove(0,1)+";";
+            Game.rNorm = Game.rNorm + emptP.name.Remove(0,1)+";";
+         }
 
         Game.bUpdateObj = true;
         

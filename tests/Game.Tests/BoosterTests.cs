@@ -135,6 +135,19 @@ public class BoosterTests : InProcessLevel
     }
 
     [Fact]
+    public void AJokerPastTheTopOfAFullFirstRowIsDiscarded()
+    {
+        Play();
+        H().btnJokerColor_Yes();
+        Engine.Frame();
+        Camera.main.GetComponent<Game>().BC_ShootBubble(); // straight up
+        GameObject.Find("BULLET").transform.position = new Vector3(0f, Game.YLimitTop + 1f, 0f); // above level 1's full top row
+        Engine.RunSeconds(2f);
+        Assert.NotNull(GameObject.Find("BULLET")); // the next shot
+        Done();
+    }
+
+    [Fact]
     public void TheLaserGuideIsRedAndFollowsTheBounce()
     {
         Play();
