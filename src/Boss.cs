@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
@@ -28,8 +29,8 @@ public class Boss : MonoBehaviour
     public void InitBoss(Transform bossTransform, int red, int kolona, int rb, string tip,int _color)
     {
         bossList.Add(rbB, new BossData { Name = bossTransform.name, Red = red, Kol = kolona, RB = rb, TIP = tip,color=_color});
-        // Each colour is stored once, so removing it in TestBoss clears it even if another live
-        // boss shares that colour.
+        // Each colour is stored once; TestBoss removes it when the last live boss of that colour
+        // is destroyed.
         if (!bossColors.Contains(_color))
         {
             bossColors.Add(_color);
@@ -124,7 +125,7 @@ public class Boss : MonoBehaviour
 						bBUnisten = true;
                         Oslobodi(bd.Name, pNo);
                         bossList.Remove(pNo);
-                        bossColors.Remove(bd.color);
+                        if (!bossList.Values.Any(b => b.color == bd.color)) bossColors.Remove(bd.color);
                         // Checks the zero-based key but stores the one-based number, because the
                         // later loop compares against the suffix as written.
                         if (!listaBrisanje.Contains(pNo))

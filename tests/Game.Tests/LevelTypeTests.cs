@@ -135,6 +135,26 @@ public class LevelTypeTests : InProcessLevel
     }
 
     [Fact]
+    public void ABossColourStaysWhileAnotherBossOfItLives()
+    {
+        new Nivoi(); // the level table, loaded
+        LevelParser.LevelStruct level20 = LevelParser.AllLevelsList[20], twoBosses = level20;
+        twoBosses.Matrix = "0;B7C;B7;1;1;0;0;B7C;B7;0;0;*B7;B7;B7;1;1;0;B7;B7;B7;0;*0;B7;B7;1;1;0;0;B7;B7;0;0;*E;E;E;1;1;0;E;E;E;0;*";
+        LevelParser.AllLevelsList[20] = twoBosses;
+        try { Play(20); } finally { LevelParser.AllLevelsList[20] = level20; }
+        Boss boss = Camera.main.GetComponent<Boss>();
+        int colour = Boss.bossColors[0];
+        foreach (BossData b in boss.bossList.Values) b.color = colour; // both drew one colour
+        Boss.bossColors.RemoveAll(c => c != colour);
+        Transform gap = boss.Susedi.Where(s => s.EndsWith("_01")).Select(s => GameObject.Find(s.Substring(0, 5)).transform)
+            .First(t => t.childCount == 0 && t.position.y < 5f); // under the first boss
+        Shoot(colour, gap.position);
+        Assert.Single(boss.bossList);
+        Assert.Equal(new[] { colour }, Boss.bossColors);
+        Done();
+    }
+
+    [Fact]
     public void TheTimeOutWaitsForAShotInFlight()
     {
         Play(3);
