@@ -1034,10 +1034,10 @@ public class Bubble2 : MonoBehaviour {
 					if((!bTestUBrzoj && okP>0) || (bTestUBrzoj && okP>1))
 					{
                         float dist = Vector2.Distance(transform.position, pr.Value.position);
-                        if (okP == 2)//da li se nalazi na pocetku predstavlja uslov okF>1
+                        if (okP == 2 && !bTestUBrzoj)//da li se nalazi na pocetku predstavlja uslov okF>1
 						{
 							bTestUBrzoj=true;
-							distance=dist;
+							distance=100000;
 						}
 						if(dist<distance)
 						{

@@ -68,6 +68,19 @@ public class LevelTests : InProcessLevel
     }
 
     [Fact]
+    public void AShotIntoAGapOfTheTopRowFillsIt()
+    {
+        Play();
+        Recolour(0);
+        Transform slot = At(0, 5).transform.parent;
+        At(0, 5).UnistiOdmah();
+        Engine.Frame();
+        Shoot(1, slot.position);
+        Assert.Equal(slot, Game.raspored[slot.name.Substring(1)].transform.parent);
+        Done();
+    }
+
+    [Fact]
     public void ClearingTheTopRowWins()
     {
         Play();
