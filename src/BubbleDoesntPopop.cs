@@ -18,8 +18,8 @@ public class BubbleDoesntPopop : UnityEngine.MonoBehaviour {
         } else {
             // With no target the object is parked at (1000, 1000), off the playfield.
             base.transform.position = new UnityEngine.Vector3(1000f, 1000f, 0f);
+            base.GetComponent<UnityEngine.ParticleSystem>().Stop();
         }
-        base.GetComponent<UnityEngine.ParticleSystem>().Stop();
     }
     public void SetCopyPosTransform(UnityEngine.Transform par) {
         CopyPosTransform = par;

@@ -46,6 +46,8 @@ public class LevelTests : InProcessLevel
         Assert.Equal(three ? before - 2 : before + 1, Game.raspored.Count);
         Assert.Contains(three ? "[sound] bubble_match" : "[sound] bubble_wrong_match", log.ToString());
         Assert.Equal(three ? 30 : 0, Score.levelScore); // 10 a bubble
+        Engine.Frame();
+        Assert.Equal(!three, Camera.main.GetComponent<Game>().bubbleDoesntPop.GetComponent<ParticleSystem>().isPlaying); // the miss shows
         Done();
     }
 
