@@ -31,10 +31,11 @@ public class MainChar : MonoBehaviour
 	void Start () {
         skeletonAnimation = transform.GetComponent<SkeletonAnimation>();
         // When any queued track entry ends, the state returns to Idle, so the next request of the
-        // same state plays again.
+        // same state plays again. LastState follows, so Update leaves the queued animation playing.
         skeletonAnimation.state.End += delegate
         {
             NewState = CharacterState.Idle;
+            LastState = NewState;
         };
     }
 
