@@ -352,7 +352,7 @@ public class Bubble2 : MonoBehaviour {
     IEnumerator AnimBurst(GameObject go, Sprite sH)
     {
         yield return null;
-        bUnisten = true;
+        go.GetComponent<Bubble2>().bUnisten = true;
 
         game.AUDIO.PlayPOP();
 

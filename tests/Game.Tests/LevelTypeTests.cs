@@ -195,6 +195,22 @@ public class LevelTypeTests : InProcessLevel
         Done();
     }
 
+    [Fact]
+    public void AnAddbBubblePoppedSoonAfterItPassesTheBottomLineLosesNothing()
+    {
+        Play(5);
+        foreach (Bubble2 b in Game.raspored.Values) b.PrefNo = b.Red == 2 ? 1 : 0;
+        Bubble2 low = Game.raspored.Values.First(b => b.Red == 2);
+        while (low.transform.position.y > Game.YLimitBottom) { G().MoveDownOnePlace(); Engine.Frame(); } // row pushes
+        Engine.RunSeconds(0.1f);
+        GameObject.Find("BULLET").GetComponent<Bubble2>().PrefNo = 1;
+        G().BC_ShootBubble(); // straight up, under row 2: the row pops
+        Engine.RunSeconds(1.5f);
+        Assert.DoesNotContain(Game.raspored.Values, b => b.Red == 2);
+        Assert.False(Game.bEndGame);
+        Done();
+    }
+
     // ---- the level in this process ----------------------------------------------------------------
 
     /// <summary>Loads level n and waits until a shot is loaded (and ADDB has its next row ready).</summary>
