@@ -194,12 +194,11 @@ public class ParticlesIgra : MonoBehaviour
         }
         else
         {
-            // The retry goes through Get2StarsPlay, not through this method, so a delayed
-            // three-star request plays the two-star effect.
+            // Retried once the playing one- or two-star effect finishes.
             if (b1StarPlay)
-                Invoke("Get2StarsPlay", psGetStar.duration - psGetStar.time);
+                Invoke("Get3StarsPlay", psGetStar.duration - psGetStar.time);
             else if (b2StarsPlay)
-                Invoke("Get2StarsPlay", psGetStar2.duration - psGetStar2.time);
+                Invoke("Get3StarsPlay", psGetStar2.duration - psGetStar2.time);
         }
     }
     //=========================================================

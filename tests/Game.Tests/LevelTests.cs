@@ -146,6 +146,16 @@ public class LevelTests : InProcessLevel
     }
 
     [Fact]
+    public void ThreeStarsAtOnceShowTheirEffectsInTurn()
+    {
+        Play();
+        Score.levelScore = 1900;
+        Engine.RunSeconds(6f); // one star's effect, then two stars', then three stars'
+        Assert.NotNull(GameObject.Find("psGetStar3")); // on while it plays
+        Done();
+    }
+
+    [Fact]
     public void WinningTheLastLevelOpensNoLevel141()
     {
         Play();
