@@ -64,6 +64,8 @@ public class BFireball : MonoBehaviour {
 	}
 
 	private void UnistiOdmah(){
+		// Stops at once: the destroy waits for the frame's end, and no later step ends the shot again.
+		bMove = false;
 		// Island checks and unlocking the shot timer run only when the game has not ended.
 		if(!game.TestEndGame()){
 			game.TestIslands();

@@ -117,7 +117,8 @@ public static bool bBossOnlyOne = false;
   
     /// <summary>
     /// The ball's entry is removed from Game.raspored before destruction so it does not outlive the
-    /// object.
+    /// object. The ball is turned off at once, so no later contact or step before the destroy lands
+    /// it again.
     /// </summary>
     void UnistiOdmah()
     {
@@ -125,6 +126,7 @@ public static bool bBossOnlyOne = false;
         {
             Game.raspored.Remove(transform.name);
         }
+        gameObject.SetActive(false);
         Destroy(this.gameObject);
     }
 

@@ -139,7 +139,7 @@ public class Bubble2 : MonoBehaviour {
 		// once they drop below y = -13.
 		if(bIzolovan || bPet || bBOSS)
 		{
-			if(transform.position.y<-13f)
+			if(transform.position.y<-13f && !bUnisten)
 			{
 				Unisti();
 			}

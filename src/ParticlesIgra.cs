@@ -102,7 +102,7 @@ public class ParticlesIgra : MonoBehaviour
         psGreenFireworks.Play();
         // Red fireworks fire repeatedly in their own coroutine chain, restarting every 0.3-0.7 s
         // plus 0.5 s.
-        StartCoroutine(PlayFireworksRed());
+        StartCoroutine("PlayFireworksRed");
     }
     float time1 = 0.7f;
     private IEnumerator PlayFireworksRed()
@@ -114,13 +114,13 @@ public class ParticlesIgra : MonoBehaviour
         psRedFireworks.Play();
         yield return new WaitForSeconds(0.5f);
         time1 = Random.Range(0.3f, 0.7f);
-        // This recursion never ends on its own. ConfettiStop does not stop the coroutine; it
-        // deactivates the object.
-        StartCoroutine(PlayFireworksRed());
+        // This recursion never ends on its own; ConfettiStop stops it.
+        StartCoroutine("PlayFireworksRed");
     }
 
     public void ConfettiStop()
     {
+        StopCoroutine("PlayFireworksRed");
         psConfetti.Stop();
         psConfetti.gameObject.SetActive(false);
         psRedFireworks.Stop();
