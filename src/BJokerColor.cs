@@ -117,7 +117,8 @@ public static bool bBossOnlyOne = false;
   
     /// <summary>
     /// The ball's entry is removed from Game.raspored before destruction so it does not outlive the
-    /// object.
+    /// object. The ball is turned off at once, so no later contact or step before the destroy lands
+    /// it again.
     /// </summary>
     void UnistiOdmah()
     {
@@ -125,6 +126,7 @@ public static bool bBossOnlyOne = false;
         {
             Game.raspored.Remove(transform.name);
         }
+        gameObject.SetActive(false);
         Destroy(this.gameObject);
     }
 
@@ -794,9 +796,11 @@ public static bool bBossOnlyOne = false;
          // The landing slot index is recorded in Game.rNorm, the same way as in Sudar2.
          pozPl.Clear();
          if(emptP != null)
+         {
             pozPl.Add(emptP.name,emptP);
         //dodaj raspored
-         Game.rNorm = Game.rNorm + emptP.name.Remove(0,1)+";";
+            Game.rNorm = Game.rNorm + emptP.name.Remove(0,1)+";";
+         }
 
         Game.bUpdateObj = true;
         

@@ -139,7 +139,7 @@ public class Bubble2 : MonoBehaviour {
 		// once they drop below y = -13.
 		if(bIzolovan || bPet || bBOSS)
 		{
-			if(transform.position.y<-13f)
+			if(transform.position.y<-13f && !bUnisten)
 			{
 				Unisti();
 			}
@@ -352,7 +352,7 @@ public class Bubble2 : MonoBehaviour {
     IEnumerator AnimBurst(GameObject go, Sprite sH)
     {
         yield return null;
-        bUnisten = true;
+        go.GetComponent<Bubble2>().bUnisten = true;
 
         game.AUDIO.PlayPOP();
 
@@ -1034,10 +1034,10 @@ public class Bubble2 : MonoBehaviour {
 					if((!bTestUBrzoj && okP>0) || (bTestUBrzoj && okP>1))
 					{
                         float dist = Vector2.Distance(transform.position, pr.Value.position);
-                        if (okP == 2)//da li se nalazi na pocetku predstavlja uslov okF>1
+                        if (okP == 2 && !bTestUBrzoj)//da li se nalazi na pocetku predstavlja uslov okF>1
 						{
 							bTestUBrzoj=true;
-							distance=dist;
+							distance=100000;
 						}
 						if(dist<distance)
 						{

@@ -102,7 +102,7 @@ public class ParticlesIgra : MonoBehaviour
         psGreenFireworks.Play();
         // Red fireworks fire repeatedly in their own coroutine chain, restarting every 0.3-0.7 s
         // plus 0.5 s.
-        StartCoroutine(PlayFireworksRed());
+        StartCoroutine("PlayFireworksRed");
     }
     float time1 = 0.7f;
     private IEnumerator PlayFireworksRed()
@@ -114,13 +114,13 @@ public class ParticlesIgra : MonoBehaviour
         psRedFireworks.Play();
         yield return new WaitForSeconds(0.5f);
         time1 = Random.Range(0.3f, 0.7f);
-        // This recursion never ends on its own. ConfettiStop does not stop the coroutine; it
-        // deactivates the object.
-        StartCoroutine(PlayFireworksRed());
+        // This recursion never ends on its own; ConfettiStop stops it.
+        StartCoroutine("PlayFireworksRed");
     }
 
     public void ConfettiStop()
     {
+        StopCoroutine("PlayFireworksRed");
         psConfetti.Stop();
         psConfetti.gameObject.SetActive(false);
         psRedFireworks.Stop();
@@ -194,12 +194,11 @@ public class ParticlesIgra : MonoBehaviour
         }
         else
         {
-            // The retry goes through Get2StarsPlay, not through this method, so a delayed
-            // three-star request plays the two-star effect.
+            // Retried once the playing one- or two-star effect finishes.
             if (b1StarPlay)
-                Invoke("Get2StarsPlay", psGetStar.duration - psGetStar.time);
+                Invoke("Get3StarsPlay", psGetStar.duration - psGetStar.time);
             else if (b2StarsPlay)
-                Invoke("Get2StarsPlay", psGetStar2.duration - psGetStar2.time);
+                Invoke("Get3StarsPlay", psGetStar2.duration - psGetStar2.time);
         }
     }
     //=========================================================

@@ -46,6 +46,8 @@ public class LevelTests : InProcessLevel
         Assert.Equal(three ? before - 2 : before + 1, Game.raspored.Count);
         Assert.Contains(three ? "[sound] bubble_match" : "[sound] bubble_wrong_match", log.ToString());
         Assert.Equal(three ? 30 : 0, Score.levelScore); // 10 a bubble
+        Engine.Frame();
+        Assert.Equal(!three, Camera.main.GetComponent<Game>().bubbleDoesntPop.GetComponent<ParticleSystem>().isPlaying); // the miss shows
         Done();
     }
 
@@ -64,6 +66,19 @@ public class LevelTests : InProcessLevel
         Assert.Empty(GameObject.FindGameObjectsWithTag("freeB"));
         Assert.True(Score.levelScore > popped);
         Assert.Contains("[sound] bounce_boiler", log.ToString());
+        Done();
+    }
+
+    [Fact]
+    public void AShotIntoAGapOfTheTopRowFillsIt()
+    {
+        Play();
+        Recolour(0);
+        Transform slot = At(0, 5).transform.parent;
+        At(0, 5).UnistiOdmah();
+        Engine.Frame();
+        Shoot(1, slot.position);
+        Assert.Equal(slot, Game.raspored[slot.name.Substring(1)].transform.parent);
         Done();
     }
 
@@ -127,6 +142,16 @@ public class LevelTests : InProcessLevel
         ui.btnContinue();
         Assert.Equal("1:" + score + "*" + stars + ";2:0*0", PlayerPrefs.GetString("LevelsData"));
         Assert.Equal(GameData.Coins.ToString(), PlayerPrefs.GetString("Coins"));
+        Done();
+    }
+
+    [Fact]
+    public void ThreeStarsAtOnceShowTheirEffectsInTurn()
+    {
+        Play();
+        Score.levelScore = 1900;
+        Engine.RunSeconds(6f); // one star's effect, then two stars', then three stars'
+        Assert.NotNull(GameObject.Find("psGetStar3")); // on while it plays
         Done();
     }
 

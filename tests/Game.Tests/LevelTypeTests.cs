@@ -137,6 +137,26 @@ public class LevelTypeTests : InProcessLevel
     }
 
     [Fact]
+    public void ABossColourStaysWhileAnotherBossOfItLives()
+    {
+        new Nivoi(); // the level table, loaded
+        LevelParser.LevelStruct level20 = LevelParser.AllLevelsList[20], twoBosses = level20;
+        twoBosses.Matrix = "0;B7C;B7;1;1;0;0;B7C;B7;0;0;*B7;B7;B7;1;1;0;B7;B7;B7;0;*0;B7;B7;1;1;0;0;B7;B7;0;0;*E;E;E;1;1;0;E;E;E;0;*";
+        LevelParser.AllLevelsList[20] = twoBosses;
+        try { Play(20); } finally { LevelParser.AllLevelsList[20] = level20; }
+        Boss boss = Camera.main.GetComponent<Boss>();
+        int colour = Boss.bossColors[0];
+        foreach (BossData b in boss.bossList.Values) b.color = colour; // both drew one colour
+        Boss.bossColors.RemoveAll(c => c != colour);
+        Transform gap = boss.Susedi.Where(s => s.EndsWith("_01")).Select(s => GameObject.Find(s.Substring(0, 5)).transform)
+            .First(t => t.childCount == 0 && t.position.y < 5f); // under the first boss
+        Shoot(colour, gap.position);
+        Assert.Single(boss.bossList);
+        Assert.Equal(new[] { colour }, Boss.bossColors);
+        Done();
+    }
+
+    [Fact]
     public void TheTimeOutWaitsForAShotInFlight()
     {
         Play(3);
@@ -174,6 +194,22 @@ public class LevelTypeTests : InProcessLevel
             Assert.Equal(b.Value.y - Game.RY * Game.R, b.Key.transform.position.y, 2);
         }
         Assert.Equal(10, Game.raspored.Values.Count(b => !before.ContainsKey(b) && b.Red == 0)); // the new top row
+        Done();
+    }
+
+    [Fact]
+    public void AnAddbBubblePoppedSoonAfterItPassesTheBottomLineLosesNothing()
+    {
+        Play(5);
+        foreach (Bubble2 b in Game.raspored.Values) b.PrefNo = b.Red == 2 ? 1 : 0;
+        Bubble2 low = Game.raspored.Values.First(b => b.Red == 2);
+        while (low.transform.position.y > Game.YLimitBottom) { G().MoveDownOnePlace(); Engine.Frame(); } // row pushes
+        Engine.RunSeconds(0.1f);
+        GameObject.Find("BULLET").GetComponent<Bubble2>().PrefNo = 1;
+        G().BC_ShootBubble(); // straight up, under row 2: the row pops
+        Engine.RunSeconds(1.5f);
+        Assert.DoesNotContain(Game.raspored.Values, b => b.Red == 2);
+        Assert.False(Game.bEndGame);
         Done();
     }
 
