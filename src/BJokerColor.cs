@@ -435,7 +435,7 @@ public static bool bBossOnlyOne = false;
             else
             {
                  
-                 Destroy(this.gameObject);
+                 UnistiOdmah();
                   Camera.main.SendMessage("DestroySpider");
                   Score.HitConitinuos = 0;
                 
@@ -445,7 +445,7 @@ public static bool bBossOnlyOne = false;
         }
         else
         {
-            Destroy(this.gameObject);
+            UnistiOdmah();
              Camera.main.SendMessage("DestroySpider");
              Score.HitConitinuos = 0;
         }
@@ -597,7 +597,7 @@ public static bool bBossOnlyOne = false;
         }
         else
         {
-            Destroy(this.gameObject);
+            UnistiOdmah();
             Camera.main.SendMessage("DestroySpider");
             Score.HitConitinuos = 0;
         }
@@ -754,7 +754,7 @@ public static bool bBossOnlyOne = false;
             UnistiOdmah();
             }else 
             {
-                 Destroy(this.gameObject);
+                 UnistiOdmah();
                  Camera.main.SendMessage("DestroySpider");
                  Score.HitConitinuos = 0;
             }
@@ -829,7 +829,7 @@ public static bool bBossOnlyOne = false;
         }
         else
         {
-            Destroy(this.gameObject);
+            UnistiOdmah();
              Camera.main.SendMessage("DestroySpider");
              Score.HitConitinuos = 0;
         }

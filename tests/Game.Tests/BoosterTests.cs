@@ -142,8 +142,10 @@ public class BoosterTests : InProcessLevel
         Engine.Frame();
         Camera.main.GetComponent<Game>().BC_ShootBubble(); // straight up
         GameObject.Find("BULLET").transform.position = new Vector3(0f, Game.YLimitTop + 1f, 0f); // above level 1's full top row
+        int before = Game.raspored.Count;
         Engine.RunSeconds(2f);
         Assert.NotNull(GameObject.Find("BULLET")); // the next shot
+        Assert.Equal(before, Game.raspored.Count); // it lands nowhere
         Done();
     }
 
