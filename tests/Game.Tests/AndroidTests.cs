@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 8: the native Android side (NativeSide in stubs/UnityEngine/Android.cs) and WWW.
+// The native Android side (NativeSide in stubs/UnityEngine/Android.cs) and WWW.
 public class AndroidTests
 {
     [Fact]

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 6: the five boosters and the booster shop. One whole job per booster through the player (level 1,
+// The five boosters and the booster shop. One whole job per booster through the player (level 1,
 // the joker on boss level 20), then the rules in this process on level 1 (as LevelTests does).
 public class BoosterTests : InProcessLevel
 {

@@ -2,7 +2,7 @@ using Spine.Unity;
 using UnityEngine;
 using Xunit;
 
-// Issue 9: a character plays its reaction once through its SkeletonAnimation, then what it queued after it.
+// A character plays its reaction once through its SkeletonAnimation, then what it queued after it.
 public class CharacterTests
 {
     [Theory]

@@ -5,7 +5,7 @@ using System.Xml.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 9: the level XML tools write the level table out and read it back. Each test works on a
+// The level XML tools write the level table out and read it back. Each test works on a
 // copy of the built levels in a temp folder, so the build's own levels file is never overwritten.
 public class LevelParserTests : IDisposable
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 4: a NORMAL level played from the map. The rule tests run the level scene in this process on
+// A NORMAL level played from the map. The rule tests run the level scene in this process on
 // level 1's grid (rows 0-2, 11/10/11 bubbles), recoloured by hand, and snap a shot into the slot
 // below row 2's columns 5 and 6 the way a shot that reaches the grid is snapped (Bubble2.Sudar).
 public class LevelTests : InProcessLevel

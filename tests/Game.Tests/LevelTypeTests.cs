@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 5: the level types and special cells. Each whole job is played from the map on a shipped level (2 PET,
+// The level types and special cells. Each whole job is played from the map on a shipped level (2 PET,
 // 3 TIME, 4 ROTATION, 5 ADDB, 6 TNT/DB/ST, 20 BOSS); the seed picks shot colours that fit the aim. The rule
 // tests run the level scene in this process.
 public class LevelTypeTests : InProcessLevel

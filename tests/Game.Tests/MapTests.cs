@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// Issue 3: the level map.
+// The level map.
 public class MapTests
 {
     const string ToMap = "wait 8; click btnPlay; wait 4; ";

@@ -11,7 +11,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 7: daily rewards, achievements, promotions, saved progress and the cold start.
+// Daily rewards, achievements, promotions, saved progress and the cold start.
 public class ProgressTests
 {
     const string ToMap = "wait 8; click btnPlay; wait 4; ";

@@ -1,7 +1,7 @@
 using Spine;
 using Xunit;
 
-// Issue 9: the game's RotateTimeline and ScaleTimeline pose a bone from keyframes.
+// The game's RotateTimeline and ScaleTimeline pose a bone from keyframes.
 public class SpineTests
 {
     static Bone Apply(CurveTimeline timeline, Bone bone, float time, float alpha)
