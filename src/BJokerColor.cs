@@ -377,7 +377,7 @@ public static bool bBossOnlyOne = false;
         float dist = 100000;
         foreach(KeyValuePair<string, Transform> poz in pozPl)
         {
-            float d = Vector2.Distance((Vector2)transform.position,(Vector2)poz.Value.position);
+            float d = Vector2.Distance(transform.position,poz.Value.position);
             if(poz.Value.childCount == 0 && d < dist)
             {
 
@@ -388,7 +388,7 @@ public static bool bBossOnlyOne = false;
         dist = 100000;
         foreach(KeyValuePair<string, Transform> poz in pozPl)
         {
-            float d = Vector2.Distance((Vector2)transform.position,(Vector2)poz.Value.position);
+            float d = Vector2.Distance(transform.position,poz.Value.position);
             if(poz.Value.childCount != 0 && d < dist)
             {
                 najblizaPlPoz = poz.Value;
@@ -416,7 +416,7 @@ public static bool bBossOnlyOne = false;
             dist = 100000;
             foreach(KeyValuePair<string, Transform> poz in pozPl)
             {
-                float d = Vector2.Distance((Vector2)transform.position,(Vector2)poz.Value.position);
+                float d = Vector2.Distance(transform.position,poz.Value.position);
                 if(poz.Value.childCount == 0 && d < dist)
                 {
 
@@ -547,7 +547,7 @@ public static bool bBossOnlyOne = false;
                 GameObject o = GameObject.Find("P"+rBC);
                 if(o != null)
                 {
-                    float d = Vector2.Distance((Vector2)transform.position,(Vector2)o.transform.position);
+                    float d = Vector2.Distance(transform.position,o.transform.position);
                     if(o.transform.childCount == 0 && d < lDist)
                     {
                         lDist = d;
@@ -566,7 +566,7 @@ public static bool bBossOnlyOne = false;
         }
         foreach(KeyValuePair<string, Transform> poz in pozPl)
         {
-            float d = Vector2.Distance((Vector2)transform.position,(Vector2)poz.Value.position);
+            float d = Vector2.Distance(transform.position,poz.Value.position);
             if(poz.Value.childCount == 0 && d < dist)
             {
 
@@ -577,7 +577,7 @@ public static bool bBossOnlyOne = false;
         dist = 100000;
         foreach(KeyValuePair<string, Transform> poz in pozPl)
         {
-            float d = Vector2.Distance((Vector2)transform.position,(Vector2)poz.Value.position);
+            float d = Vector2.Distance(transform.position,poz.Value.position);
             if(poz.Value.childCount != 0 && d < dist)
             {
                 dist = d;
@@ -717,7 +717,7 @@ public static bool bBossOnlyOne = false;
             float dist = 100000;
             foreach(KeyValuePair<string, Transform> poz in pozPl)
             {
-             float d = Vector2.Distance((Vector2)transform.position,(Vector2)poz.Value.position);
+             float d = Vector2.Distance(transform.position,poz.Value.position);
             if(poz.Value.childCount == 0 && d < dist)
             {
 
@@ -732,7 +732,7 @@ public static bool bBossOnlyOne = false;
             dist = 100000;
             foreach(KeyValuePair<string, Transform> poz in pozPl)
             {
-            float d = Vector2.Distance((Vector2)transform.position,(Vector2)poz.Value.position);
+            float d = Vector2.Distance(transform.position,poz.Value.position);
             if(poz.Value.childCount != 0 && d < dist)
             {
                 najblizaPlPoz = poz.Value;
@@ -779,7 +779,7 @@ public static bool bBossOnlyOne = false;
             GameObject o = GameObject.Find("P"+rBC);
             if(o != null)
             {
-                float d = Vector2.Distance((Vector2)transform.position,(Vector2)o.transform.position);
+                float d = Vector2.Distance(transform.position,o.transform.position);
                 if(o.transform.childCount == 0 && d < lDist)
                 {
                     lDist = d;
@@ -806,7 +806,7 @@ public static bool bBossOnlyOne = false;
         
         foreach(KeyValuePair<string, Transform> poz in pozPl)
         {
-            float d = Vector2.Distance((Vector2)transform.position,(Vector2)poz.Value.position);
+            float d = Vector2.Distance(transform.position,poz.Value.position);
             if(poz.Value.childCount == 0 && d < dist)
             {
 

@@ -7,13 +7,13 @@ public class BubbleDoesntPopop : UnityEngine.MonoBehaviour {
     public BubbleDoesntPopop() {
     }
     private void Start() {
-        ((UnityEngine.Component)base.transform).GetComponent<UnityEngine.Renderer>().sortingOrder = 21;
+        base.transform.GetComponent<UnityEngine.Renderer>().sortingOrder = 21;
         for (var i = 0; i < base.transform.childCount; i++) {
-            ((UnityEngine.Component)base.transform.GetChild(i)).GetComponent<UnityEngine.Renderer>().sortingOrder = 21;
+            base.transform.GetChild(i).GetComponent<UnityEngine.Renderer>().sortingOrder = 21;
         }
     }
     private void Update() {
-        if ((UnityEngine.Object)CopyPosTransform != (UnityEngine.Object)null) {
+        if (CopyPosTransform != null) {
             base.transform.position = CopyPosTransform.position;
         } else {
             // With no target the object is parked at (1000, 1000), off the playfield.
@@ -24,7 +24,7 @@ public class BubbleDoesntPopop : UnityEngine.MonoBehaviour {
     public void SetCopyPosTransform(UnityEngine.Transform par) {
         CopyPosTransform = par;
         base.GetComponent<UnityEngine.ParticleSystem>().Stop();
-        if ((UnityEngine.Object)par != (UnityEngine.Object)null) {
+        if (par != null) {
             base.GetComponent<UnityEngine.ParticleSystem>().Play();
             base.StopAllCoroutines();
             base.StartCoroutine("moveBubbleDoesntPopPS");

@@ -100,7 +100,7 @@ public class Cannon : UnityEngine.MonoBehaviour {
                 break;
             }
             foreach (UnityEngine.SpriteRenderer sprite in AimHelpersSpr) {
-                ((UnityEngine.Component)sprite).transform.localScale = UnityEngine.Vector3.one;
+                sprite.transform.localScale = UnityEngine.Vector3.one;
                 sprite.color = aimColor;
             }
         }
@@ -116,7 +116,7 @@ public class Cannon : UnityEngine.MonoBehaviour {
         var laserColor = new UnityEngine.Color(1f, 1f, 1f, 1f);
         laserColor = red;
         foreach (var sprite in AimHelpersSpr) {
-            ((UnityEngine.Component)sprite).transform.localScale = 0.6f * UnityEngine.Vector3.one;
+            sprite.transform.localScale = 0.6f * UnityEngine.Vector3.one;
             sprite.color = laserColor;
         }
         bZamenjenLaser = true;
@@ -139,7 +139,7 @@ public class Cannon : UnityEngine.MonoBehaviour {
                 AimHelper.bEnabled = true;
             }
             if (UnityEngine.Input.GetMouseButtonDown(0)) {
-                if (!interfejs.IsPointerOverUIObject((UnityEngine.Vector2)UnityEngine.Input.mousePosition)) {
+                if (!interfejs.IsPointerOverUIObject(UnityEngine.Input.mousePosition)) {
                     bAim = false;
                     changeBubbleState = Cannon.ChangeBubbleState.test;
                     mousePos = UnityEngine.Camera.main.ScreenToWorldPoint(UnityEngine.Input.mousePosition);
@@ -223,7 +223,7 @@ public class Cannon : UnityEngine.MonoBehaviour {
     private bool TestActiveArea() {
         if (mousePos.y > -5.5f) {
             if (changeBubbleState != Cannon.ChangeBubbleState.no_change) {
-                if (((UnityEngine.Collider2D)NextBubbleBG).OverlapPoint(mousePos)) {
+                if (NextBubbleBG.OverlapPoint(mousePos)) {
                     changeBubbleState = Cannon.ChangeBubbleState.change;
                     bAim = true;
                     return false;
@@ -294,14 +294,14 @@ public class Cannon : UnityEngine.MonoBehaviour {
             // changes only on a hit and otherwise keeps its previous value.
             if (rayEnd.x > XLimitLeft && rayEnd.x < XLimitRight) {
                 var hit = UnityEngine.Physics2D.Raycast(rayStart, rayEnd - rayStart, 14f, 1 << UnityEngine.LayerMask.NameToLayer("Bubbles"));
-                if ((UnityEngine.Object)hit.transform != (UnityEngine.Object)null) {
+                if (hit.transform != null) {
                     DistHLP = hit.point.y;
-                    DectivateLaserColliders(((UnityEngine.Object)hit.transform).name);
+                    DectivateLaserColliders(hit.transform.name);
                 } else {
-                    if ((UnityEngine.Object)hit.transform == (UnityEngine.Object)null) {
+                    if (hit.transform == null) {
                         DectivateLaserColliders(string.Empty);
                     } else {
-                        DectivateLaserColliders(((UnityEngine.Object)hit.transform).name);
+                        DectivateLaserColliders(hit.transform.name);
                     }
                     bEnd = true;
                 }
@@ -318,15 +318,15 @@ public class Cannon : UnityEngine.MonoBehaviour {
                 }
                 rayEnd = rayStart + new UnityEngine.Vector3(pomX * dist * side, pomY * dist, 0f);
                 var hit = UnityEngine.Physics2D.Raycast(rayStart, rayEnd - rayStart, 14f, 1 << UnityEngine.LayerMask.NameToLayer("Bubbles"));
-                if ((UnityEngine.Object)hit.transform != (UnityEngine.Object)null) {
+                if (hit.transform != null) {
                     DistHLP = hit.point.y;
-                    DectivateLaserColliders(((UnityEngine.Object)hit.transform).name);
+                    DectivateLaserColliders(hit.transform.name);
                     bEnd = true;
                 } else if (!Game.bLaserAimHelper) {
-                    if ((UnityEngine.Object)hit.transform == (UnityEngine.Object)null) {
+                    if (hit.transform == null) {
                         DectivateLaserColliders(string.Empty);
                     } else {
-                        DectivateLaserColliders(((UnityEngine.Object)hit.transform).name);
+                        DectivateLaserColliders(hit.transform.name);
                     }
                     DistHLP = 8f;
                     bEnd = true;

@@ -17,9 +17,9 @@ public class Clouds : UnityEngine.MonoBehaviour {
         if (!firstLoad && !bDontDestroy) {
             // Destroy is deferred to the end of the frame, so the rest of Awake still runs on the
             // copy.
-            UnityEngine.Object.Destroy((UnityEngine.Object)base.gameObject);
+            UnityEngine.Object.Destroy(base.gameObject);
         }
-        anim = ((UnityEngine.Component)base.transform).GetComponent<UnityEngine.Animator>();
+        anim = base.transform.GetComponent<UnityEngine.Animator>();
         if (UnityEngine.Application.loadedLevelName != "Splash" && !firstLoad) {
             anim.SetTrigger("tDefIn");
         } else if (UnityEngine.Application.loadedLevelName == "Splash" && !firstLoad) {
@@ -28,7 +28,7 @@ public class Clouds : UnityEngine.MonoBehaviour {
     }
     private void Start() {
         firstLoad = false;
-        UnityEngine.Object.DontDestroyOnLoad((UnityEngine.Object)base.gameObject);
+        UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
         bDontDestroy = true;
     }
     /// <summary>
@@ -38,12 +38,12 @@ public class Clouds : UnityEngine.MonoBehaviour {
     public void AnimCloudsIn() {
         bEnableBack = false;
         if (UnityEngine.Application.loadedLevelName == "Splash") {
-            ((UnityEngine.Behaviour)UnityEngine.GameObject.Find("Canvas").GetComponent<UnityEngine.UI.GraphicRaycaster>()).enabled = false;
+            UnityEngine.GameObject.Find("Canvas").GetComponent<UnityEngine.UI.GraphicRaycaster>().enabled = false;
         } else if (UnityEngine.Application.loadedLevelName == "izbor_nivoa") {
-            ((UnityEngine.Behaviour)UnityEngine.GameObject.Find("CanvasBG").GetComponent<UnityEngine.UI.GraphicRaycaster>()).enabled = false;
-            ((UnityEngine.Behaviour)UnityEngine.GameObject.Find("CanvasUI").GetComponent<UnityEngine.UI.GraphicRaycaster>()).enabled = false;
+            UnityEngine.GameObject.Find("CanvasBG").GetComponent<UnityEngine.UI.GraphicRaycaster>().enabled = false;
+            UnityEngine.GameObject.Find("CanvasUI").GetComponent<UnityEngine.UI.GraphicRaycaster>().enabled = false;
         } else if (UnityEngine.Application.loadedLevelName == "igraR") {
-            ((UnityEngine.Behaviour)UnityEngine.GameObject.Find("Canvas").GetComponent<UnityEngine.UI.GraphicRaycaster>()).enabled = false;
+            UnityEngine.GameObject.Find("Canvas").GetComponent<UnityEngine.UI.GraphicRaycaster>().enabled = false;
             Cannon.bEnabled = false;
         }
         Audio.bPlayHappyMonkey = false;
@@ -56,7 +56,7 @@ public class Clouds : UnityEngine.MonoBehaviour {
     public void AnimCloudsInSave() {
         bEnableBack = false;
         if (UnityEngine.Application.loadedLevelName == "igraR") {
-            ((UnityEngine.Behaviour)UnityEngine.GameObject.Find("Canvas").GetComponent<UnityEngine.UI.GraphicRaycaster>()).enabled = false;
+            UnityEngine.GameObject.Find("Canvas").GetComponent<UnityEngine.UI.GraphicRaycaster>().enabled = false;
             Cannon.bEnabled = false;
             bWaitSave = true;
         }
@@ -69,13 +69,13 @@ public class Clouds : UnityEngine.MonoBehaviour {
     }
     public void AnimCloudsOut() {
         if (UnityEngine.Application.loadedLevelName == "Splash") {
-            ((UnityEngine.Behaviour)UnityEngine.GameObject.Find("Canvas").GetComponent<UnityEngine.UI.GraphicRaycaster>()).enabled = false;
+            UnityEngine.GameObject.Find("Canvas").GetComponent<UnityEngine.UI.GraphicRaycaster>().enabled = false;
         } else if (UnityEngine.Application.loadedLevelName == "izbor_nivoa") {
-            ((UnityEngine.Behaviour)UnityEngine.GameObject.Find("CanvasBG").GetComponent<UnityEngine.UI.GraphicRaycaster>()).enabled = false;
-            ((UnityEngine.Behaviour)UnityEngine.GameObject.Find("CanvasUI").GetComponent<UnityEngine.UI.GraphicRaycaster>()).enabled = false;
+            UnityEngine.GameObject.Find("CanvasBG").GetComponent<UnityEngine.UI.GraphicRaycaster>().enabled = false;
+            UnityEngine.GameObject.Find("CanvasUI").GetComponent<UnityEngine.UI.GraphicRaycaster>().enabled = false;
         } else if (UnityEngine.Application.loadedLevelName == "igraR") {
             Cannon.bEnabled = false;
-            ((UnityEngine.Behaviour)UnityEngine.GameObject.Find("Canvas").GetComponent<UnityEngine.UI.GraphicRaycaster>()).enabled = false;
+            UnityEngine.GameObject.Find("Canvas").GetComponent<UnityEngine.UI.GraphicRaycaster>().enabled = false;
         }
         anim.SetTrigger("tAnimOut");
     }
@@ -120,12 +120,12 @@ public class Clouds : UnityEngine.MonoBehaviour {
     public void EndAnimOut() {
         bEnableBack = true;
         if (UnityEngine.Application.loadedLevelName == "Splash") {
-            ((UnityEngine.Behaviour)UnityEngine.GameObject.Find("Canvas").GetComponent<UnityEngine.UI.GraphicRaycaster>()).enabled = true;
+            UnityEngine.GameObject.Find("Canvas").GetComponent<UnityEngine.UI.GraphicRaycaster>().enabled = true;
         } else if (UnityEngine.Application.loadedLevelName == "izbor_nivoa") {
-            ((UnityEngine.Behaviour)UnityEngine.GameObject.Find("CanvasBG").GetComponent<UnityEngine.UI.GraphicRaycaster>()).enabled = true;
-            ((UnityEngine.Behaviour)UnityEngine.GameObject.Find("CanvasUI").GetComponent<UnityEngine.UI.GraphicRaycaster>()).enabled = true;
+            UnityEngine.GameObject.Find("CanvasBG").GetComponent<UnityEngine.UI.GraphicRaycaster>().enabled = true;
+            UnityEngine.GameObject.Find("CanvasUI").GetComponent<UnityEngine.UI.GraphicRaycaster>().enabled = true;
         } else if (UnityEngine.Application.loadedLevelName == "igraR") {
-            ((UnityEngine.Behaviour)UnityEngine.GameObject.Find("Canvas").GetComponent<UnityEngine.UI.GraphicRaycaster>()).enabled = true;
+            UnityEngine.GameObject.Find("Canvas").GetComponent<UnityEngine.UI.GraphicRaycaster>().enabled = true;
             if (!Interfejs.bShowLevelMenu) {
                 Cannon.bEnabled = true;
             }

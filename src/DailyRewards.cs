@@ -19,7 +19,7 @@ public class DailyRewards : UnityEngine.MonoBehaviour {
     public DailyRewards() {
     }
     private System.Collections.IEnumerator Start() {
-        ((UnityEngine.Behaviour)txtReward).enabled = false;
+        txtReward.enabled = false;
         TreasureChest1.GetComponent<UnityEngine.Renderer>().sortingLayerName = "UI";
         TreasureChest1.GetComponent<UnityEngine.Renderer>().sortingOrder = 10;
         TreasureChest2.GetComponent<UnityEngine.Renderer>().sortingLayerName = "UI";
@@ -61,7 +61,7 @@ public class DailyRewards : UnityEngine.MonoBehaviour {
             InitDR();
         }
         yield return new UnityEngine.WaitForSeconds(0.5f);
-        ((UnityEngine.UI.Selectable)btnDailyRewardClose).interactable = true;
+        btnDailyRewardClose.interactable = true;
     }
     private void Nagrada() {
         // The record is overwritten before the reward is shown, so the day counts as claimed even
@@ -72,11 +72,11 @@ public class DailyRewards : UnityEngine.MonoBehaviour {
         if (nagrada < 5) {
             // The int overload returns 0 to 4, so imageDR needs at least five entries.
             rnd = UnityEngine.Mathf.FloorToInt((float)UnityEngine.Random.Range(0, 5));
-            ((UnityEngine.Behaviour)imageDR[rnd]).enabled = true;
-            ((UnityEngine.Behaviour)imageDRCoins).enabled = false;
+            imageDR[rnd].enabled = true;
+            imageDRCoins.enabled = false;
             Helpers.AddBoosterDailyRewards(rnd);
         } else {
-            ((UnityEngine.Behaviour)imageDRCoins).enabled = true;
+            imageDRCoins.enabled = true;
             txtReward.text = "YOU'VE JUST WON\n300 FREE COINS!";
             GameData.CoinsToAddStart = GameData.Coins;
             GameData.Coins += 300;
@@ -104,13 +104,13 @@ public class DailyRewards : UnityEngine.MonoBehaviour {
             if (chestNo == 1) {
                 TreasureChest1.GetComponent<UnityEngine.Animator>().SetTrigger("tOpenChest");
                 var rect = RewardDisplay.GetComponent<UnityEngine.RectTransform>();
-                ((UnityEngine.Transform)rect).position = ((UnityEngine.Transform)rect).position + new UnityEngine.Vector3(0f, 5.1f, 0f);
+                rect.position = rect.position + new UnityEngine.Vector3(0f, 5.1f, 0f);
             } else if (chestNo == 2) {
                 TreasureChest2.GetComponent<UnityEngine.Animator>().SetTrigger("tOpenChest");
             } else if (chestNo == 3) {
                 TreasureChest3.GetComponent<UnityEngine.Animator>().SetTrigger("tOpenChest");
                 var rect = RewardDisplay.GetComponent<UnityEngine.RectTransform>();
-                ((UnityEngine.Transform)rect).position = ((UnityEngine.Transform)rect).position + new UnityEngine.Vector3(0f, -5.25f, 0f);
+                rect.position = rect.position + new UnityEngine.Vector3(0f, -5.25f, 0f);
             }
         } else {
             animDailyRewards.SetTrigger("tClose");
@@ -122,7 +122,7 @@ public class DailyRewards : UnityEngine.MonoBehaviour {
         // The reward appears 1.5 s after the chest opens, and clicks unblock after another 1.5 s.
         yield return new UnityEngine.WaitForSeconds(1.5f);
         RewardDisplay.SetActive(true);
-        ((UnityEngine.Behaviour)txtReward).enabled = true;
+        txtReward.enabled = true;
         yield return new UnityEngine.WaitForSeconds(1.5f);
         BlockClicks.Instance.SetBlockAll(false);
     }
