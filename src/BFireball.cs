@@ -101,14 +101,13 @@ public class BFireball : MonoBehaviour {
 			compY = pomY/bubbleSpeed;
 			pos2d = new Vector2(this.transform.position.x, this.transform.position.y);
 			BDir = new Vector2(pomX, pomY);
-			int c = 0;
 			int imax = Game.Pozicije.Count;
 			// This limits the enabled slot colliders to the rows the ball can reach.
 			int slMax = (Game.LastRow-14) * Game.NRadius * 2;
 			if(slMax < imax){
 				imax = slMax;
 			}
-			for (int i = c; i < imax; i++) {
+			for (int i = 0; i < imax; i++) {
 				Game.Pozicije[i].enabled = true;
 			}
 			

@@ -1023,7 +1023,6 @@ public class Bubble2 : MonoBehaviour {
 		// Slot choice: a top-row slot (okP 2) beats any other. Once one is found, only other
 		// top-row slots are considered, and among them the nearest wins. Otherwise the nearest
 		// empty slot with an attached neighbour wins.
-		Dictionary<string,Transform> pom=new Dictionary<string, Transform>(pozPl);
 		foreach(KeyValuePair<string, Transform> pr in pozPl)
 		{
 			if(pr.Value.childCount==0)
@@ -1511,7 +1510,6 @@ public class Bubble2 : MonoBehaviour {
 		if(Susedi.Count==0)
 		{
 			Collider2D[] c=Physics2D.OverlapCircleAll(transform.position,0.45f);
-			bool ok=false;
 			for(int i=0;i<c.Length;i++)
 			{
 				// Slot objects are named with "P" and are skipped.
@@ -1521,7 +1519,6 @@ public class Bubble2 : MonoBehaviour {
 					{
 						if(c[i].transform.tag=="bubble")
 						{
-							ok=true;
 							Game.raspored.Remove(transform.name);
 							Sudar2(c[i].transform);
 							return true;

@@ -113,8 +113,7 @@ public class Cannon : UnityEngine.MonoBehaviour {
         targetRot = UnityEngine.Quaternion.identity;
         RotateCannon();
         Podesi();
-        var laserColor = new UnityEngine.Color(1f, 1f, 1f, 1f);
-        laserColor = red;
+        var laserColor = red;
         foreach (var sprite in AimHelpersSpr) {
             sprite.transform.localScale = 0.6f * UnityEngine.Vector3.one;
             sprite.color = laserColor;

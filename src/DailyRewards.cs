@@ -67,8 +67,7 @@ public class DailyRewards : UnityEngine.MonoBehaviour {
         // The record is overwritten before the reward is shown, so the day counts as claimed even
         // if the player leaves.
         string record = "DR:" + System.DateTime.Today.Year.ToString() + "_" + System.DateTime.Today.Month.ToString() + "_" + System.DateTime.Today.Day.ToString() + "_" + nagrada.ToString() + "@";
-        string saved = record;
-        UnityEngine.PlayerPrefs.SetString("dataR", saved);
+        UnityEngine.PlayerPrefs.SetString("dataR", record);
         if (nagrada < 5) {
             // The int overload returns 0 to 4, so imageDR needs at least five entries.
             rnd = UnityEngine.Mathf.FloorToInt((float)UnityEngine.Random.Range(0, 5));

@@ -349,9 +349,8 @@ public class GameData : MonoBehaviour
     {
         string livesRetrieveString = PlayerPrefs.GetString("Lives", string.Empty);
         int livesRetrieveValue = 5;
-        string helpLivesRetrieveString = livesRetrieveString;
         // If parsing fails, LIVES keeps its current value and not the local 5.
-        if (int.TryParse(helpLivesRetrieveString, out livesRetrieveValue))
+        if (int.TryParse(livesRetrieveString, out livesRetrieveValue))
             LIVES = livesRetrieveValue;
 
         //Retrieve  Lifes Lost Time
@@ -360,8 +359,7 @@ public class GameData : MonoBehaviour
         if (LostLifeTimeRetrieveString != string.Empty)
         {
             DateTime LostLifeTimeRetrieveValue;
-            string helpLostLifeTimeRetrieveString = LostLifeTimeRetrieveString;
-            if (DateTime.TryParse(helpLostLifeTimeRetrieveString, out LostLifeTimeRetrieveValue))
+            if (DateTime.TryParse(LostLifeTimeRetrieveString, out LostLifeTimeRetrieveValue))
                 LostLifeTime = LostLifeTimeRetrieveValue;
         }
     }

@@ -87,13 +87,11 @@ public class Helpers : MonoBehaviour {
         HelpLeftCL = PlayerPrefs.GetInt("HLCL", 1);
         HelpLeftLA = PlayerPrefs.GetInt("HLLA", 2);
         HelpLeftH = PlayerPrefs.GetInt("HLH", 2);
-        string str = "HLJC:" + HelpLeftJC.ToString() + 
+        return "HLJC:" + HelpLeftJC.ToString() + 
                     ";HLFBL:" + HelpLeftFBL.ToString() +
                     ";HLCL:" + HelpLeftCL.ToString() +
                     ";HLLA:" + HelpLeftLA.ToString() +
                     ";HLH:" + HelpLeftH.ToString();
-
-        return str;
     }
 
     /// <summary>

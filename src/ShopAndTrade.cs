@@ -425,13 +425,12 @@ public class ShopAndTrade : MonoBehaviour
 	/// </summary>
 	public void SetWatchVideoButtons(bool videoAwailable){
 		
-		bool watchVideoAwailable = videoAwailable;
 		
 		Color dosturnijaCprt = new Color(1f, 1f, 1f, 0.5f);
 		for(int i = 0; i < WatchVideoButtons.Length; i++)
 		{
 			Image b = WatchVideoButtons[i].GetComponent<Image>();		
-			if(watchVideoAwailable)
+			if(videoAwailable)
 			{
 				WatchVideoButtons[i].enabled = true;
 				if(b != null)

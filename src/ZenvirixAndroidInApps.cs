@@ -60,7 +60,6 @@ public class ZenvirixAndroidInApps : MonoBehaviour
 	void InAppBought(string message)
 	{
 		string[] output = message.Split('#');
-		string m = output[ 0 ];
 		string Iid = output[ 1 ];
 		
 		if (Iid == "0") //fail
@@ -177,7 +176,6 @@ public class ZenvirixAndroidInApps : MonoBehaviour
 		for( int i = 0; i < outputInApp.Length; i++ ) 
 		{
 			string[] output = outputInApp[i].Split('#');
-			string id = output[ 0 ];			
 			string price = output[ 1 ];			
 			string ss = output[ 2 ];			
 		}
