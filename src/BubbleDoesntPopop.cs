@@ -4,8 +4,6 @@
 /// </summary>
 public class BubbleDoesntPopop : UnityEngine.MonoBehaviour {
     private UnityEngine.Transform CopyPosTransform;
-    public BubbleDoesntPopop() {
-    }
     private void Start() {
         base.transform.GetComponent<UnityEngine.Renderer>().sortingOrder = 21;
         for (var i = 0; i < base.transform.childCount; i++) {

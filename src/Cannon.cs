@@ -48,8 +48,6 @@ public class Cannon : UnityEngine.MonoBehaviour {
     private int skipFrames = 1;
     private float XLimitLeft = -4.6f;
     private float XLimitRight = 4.6f;
-    public Cannon() {
-    }
     private void Start() {
         // Input stays off until Clouds.EndAnimOut turns it on, and only while the level menu is
         // not shown.

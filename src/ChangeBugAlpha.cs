@@ -3,8 +3,6 @@
 /// </summary>
 public class ChangeBugAlpha : UnityEngine.MonoBehaviour {
     public static bool bVisible = false;
-    public ChangeBugAlpha() {
-    }
     private void Start() {
     }
     private void Update() {

@@ -11,8 +11,6 @@ public class Clouds : UnityEngine.MonoBehaviour {
     private UnityEngine.Animator anim;
     private bool bDontDestroy;
     private bool bWaitSave;
-    public Clouds() {
-    }
     private void Awake() {
         if (!firstLoad && !bDontDestroy) {
             // Destroy is deferred to the end of the frame, so the rest of Awake still runs on the

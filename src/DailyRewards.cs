@@ -16,8 +16,6 @@ public class DailyRewards : UnityEngine.MonoBehaviour {
     public UnityEngine.GameObject TreasureChest1;
     public UnityEngine.GameObject TreasureChest2;
     public UnityEngine.GameObject TreasureChest3;
-    public DailyRewards() {
-    }
     private System.Collections.IEnumerator Start() {
         txtReward.enabled = false;
         TreasureChest1.GetComponent<UnityEngine.Renderer>().sortingLayerName = "UI";

@@ -2,10 +2,6 @@ using UnityEngine;
 
 public class NotifficationsManager : MonoBehaviour {
 
-	// Use this for initialization
-	public NotifficationsManager () {
-	}
-
 	public void SetNottification(int timeOffset, string title, string message, int id) {
 		#if UNITY_ANDROID
 		using(AndroidJavaClass cls = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {

@@ -1,6 +1,4 @@
 public class Notifications : UnityEngine.MonoBehaviour {
-    public Notifications() {
-    }
     private void Start() {
         NotificationAndroid();
     }

@@ -1,7 +1,5 @@
 /// <summary>
-/// Has only a constructor; adding this component changes nothing.
+/// Empty; adding this component changes nothing.
 /// </summary>
 public class iOSLocalNotification : UnityEngine.MonoBehaviour {
-    public iOSLocalNotification() {
-    }
 }
