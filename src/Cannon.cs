@@ -233,9 +233,9 @@ public class Cannon : UnityEngine.MonoBehaviour {
             if (mouseStartPos == mousePos || (mouseStartPos.y >= BubbleCannon.position.y && mousePos.y >= BubbleCannon.position.y) || (mouseStartPos.y < BubbleCannon.position.y && mousePos.y < BubbleCannon.position.y)) {
                 bAim = true;
                 var dir = mousePos - BubbleCannon.position;
-                // 57.29578 converts radians to degrees. The angle is measured from +x, so a touch
+                // The angle is in degrees, measured from +x, so a touch
                 // straight above gives 90 and a z rotation of 0, which points up.
-                var angle = UnityEngine.Mathf.Atan2(dir.y, dir.x) * 57.29578f;
+                var angle = UnityEngine.Mathf.Atan2(dir.y, dir.x) * UnityEngine.Mathf.Rad2Deg;
                 if (angle >= 0f) {
                     // Outside 15 to 165 the angle is clamped but the clamped value is never used.
                     // targetRot keeps its last value and mouseStartPos moves to the touch.
@@ -274,8 +274,8 @@ public class Cannon : UnityEngine.MonoBehaviour {
     /// </summary>
     private void Podesi() {
         int side = 1;
-        pomY = UnityEngine.Mathf.Cos(BubbleCannon.rotation.eulerAngles.z * 0.017453292f);
-        pomX = -UnityEngine.Mathf.Sin(BubbleCannon.rotation.eulerAngles.z * 0.017453292f);
+        pomY = UnityEngine.Mathf.Cos(BubbleCannon.rotation.eulerAngles.z * UnityEngine.Mathf.Deg2Rad);
+        pomX = -UnityEngine.Mathf.Sin(BubbleCannon.rotation.eulerAngles.z * UnityEngine.Mathf.Deg2Rad);
         BDir = new UnityEngine.Vector3(20f * pomX, 20f * pomY, 0f);
         var rayStart = AimStart.position;
         var rayEnd = AimStart.position + BDir;

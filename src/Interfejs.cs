@@ -694,12 +694,12 @@ public class Interfejs: MonoBehaviour
 			loadNext = "igraR";
 			GameObject.Find ("oblaci").SendMessage ("AnimCloudsInSave");
 			Debug.Log ("GAMEOVER_INTERSTITIAL_ID");
-			ZenvirixCMS.Instance.IsInterstitialAvailable (2); 
+			ZenvirixCMS.Instance.IsInterstitialAvailable (ZenvirixCMS.GAMEOVER_INTERSTITIAL_ID); 
 		} else {
 			loadNext = "izbor_nivoa";
 			GameObject.Find ("oblaci").SendMessage ("AnimCloudsInSave");
 			Debug.Log ("BACK_INTERSTITIAL_ID");
-			ZenvirixCMS.Instance.IsInterstitialAvailable (4); 
+			ZenvirixCMS.Instance.IsInterstitialAvailable (ZenvirixCMS.BACK_INTERSTITIAL_ID); 
 		}
 	}
 
@@ -716,7 +716,7 @@ public class Interfejs: MonoBehaviour
 			// finished level.
 			Game.NIVO++;
 			Debug.Log ("GAMEOVER_INTERSTITIAL_ID");
-			ZenvirixCMS.Instance.IsInterstitialAvailable (2); 
+			ZenvirixCMS.Instance.IsInterstitialAvailable (ZenvirixCMS.GAMEOVER_INTERSTITIAL_ID); 
 			bShowLevelMenu = true;
 			loadNext = "igraR";
 
@@ -744,7 +744,7 @@ public class Interfejs: MonoBehaviour
 		loadNext = "izbor_nivoa";
 		GameObject.Find ("oblaci").SendMessage ("AnimCloudsInSave");
 		Debug.Log ("BACK_INTERSTITIAL_ID");
-		ZenvirixCMS.Instance.IsInterstitialAvailable (4); 
+		ZenvirixCMS.Instance.IsInterstitialAvailable (ZenvirixCMS.BACK_INTERSTITIAL_ID); 
 	}
 
 
@@ -1019,7 +1019,7 @@ public class Interfejs: MonoBehaviour
 		loadNext = "izbor_nivoa";
 		GameObject.Find ("oblaci").SendMessage ("AnimCloudsInSave");
 		Debug.Log ("BACK_INTERSTITIAL_ID");
-		ZenvirixCMS.Instance.IsInterstitialAvailable (4); 
+		ZenvirixCMS.Instance.IsInterstitialAvailable (ZenvirixCMS.BACK_INTERSTITIAL_ID); 
 
 	}
 

@@ -85,7 +85,7 @@ public class ShopAndTrade : MonoBehaviour
 		txtPriceHammer.text = priceHammer.ToString();
 		
 		ZenvirixCMS.bPlayVideoReward = false;
-		ZenvirixCMS.Instance.IsVideoRewardAvailable(3);
+		ZenvirixCMS.Instance.IsVideoRewardAvailable(ZenvirixCMS.VIDEO_REWARD_ID);
 	}
 	
 	public void SetHelpLeft ()
@@ -108,7 +108,7 @@ public class ShopAndTrade : MonoBehaviour
 		SetHelpLeft();
 		
 		ZenvirixCMS.bPlayVideoReward = false;
-		ZenvirixCMS.Instance.IsVideoRewardAvailable(3);
+		ZenvirixCMS.Instance.IsVideoRewardAvailable(ZenvirixCMS.VIDEO_REWARD_ID);
 		
 		MenuManager.Instance.ShowPopUpMenu(MENU_BOOSTERS);
 		MenuManager.Instance.PlayButtonClickedSound();
@@ -137,15 +137,15 @@ public class ShopAndTrade : MonoBehaviour
 		{
 			case 1:
 			// Check if player has enough coins
-	    	if (GameData.Coins >= 150)
+	    	if (GameData.Coins >= priceHammer)
 			{        
 		 		if (Helpers.HelpLeftH < 99)
 				{
 					if (Audio.Instance != null) {
 						Audio.Instance.PlaySoundDelay("shop_coin", 0.01f);
 					}
-					GameData.Coins -= 150;
-					coinsToAdd = -150;
+					GameData.Coins -= priceHammer;
+					coinsToAdd = -priceHammer;
 					Helpers.HelpLeftH ++;
 					PlayerPrefs.SetInt("HLH", Helpers.HelpLeftH);
 					
@@ -162,15 +162,15 @@ public class ShopAndTrade : MonoBehaviour
 			
 			case 2:
 			// Check if player has enough coins
-	    	if (GameData.Coins >= 100)
+	    	if (GameData.Coins >= priceLaserAim)
 			{        
 		 		if (Helpers.HelpLeftLA < 99)
 				{
 					if (Audio.Instance != null) {
 						Audio.Instance.PlaySoundDelay("shop_coin", 0.01f);
 					}
-					GameData.Coins -= 100;
-					coinsToAdd = -100;
+					GameData.Coins -= priceLaserAim;
+					coinsToAdd = -priceLaserAim;
 					Helpers.HelpLeftLA ++;
 					PlayerPrefs.SetInt("HLLA", Helpers.HelpLeftLA);
 					
@@ -187,15 +187,15 @@ public class ShopAndTrade : MonoBehaviour
 			
 			case 3:
 			// Check if player has enough coins
-	    	if (GameData.Coins >= 300)
+	    	if (GameData.Coins >= priceChangeColor)
 			{        
 		 		if (Helpers.HelpLeftCL < 99)
 				{
 					if (Audio.Instance != null) {
 						Audio.Instance.PlaySoundDelay("shop_coin", 0.01f);
 					}
-					GameData.Coins -= 300;
-					coinsToAdd = -300;
+					GameData.Coins -= priceChangeColor;
+					coinsToAdd = -priceChangeColor;
 					Helpers.HelpLeftCL ++;
 					PlayerPrefs.SetInt("HLCL", Helpers.HelpLeftCL);
 					
@@ -213,15 +213,15 @@ public class ShopAndTrade : MonoBehaviour
 			case 4:
 			
 			// Check if player has enough coins
-	    	if (GameData.Coins >= 250)
+	    	if (GameData.Coins >= priceJokerColor)
 			{        
 		 		if (Helpers.HelpLeftJC < 99)
 				{
 					if (Audio.Instance != null) {
 						Audio.Instance.PlaySoundDelay("shop_coin", 0.01f);
 					}
-					GameData.Coins -= 250;
-					coinsToAdd = -250;
+					GameData.Coins -= priceJokerColor;
+					coinsToAdd = -priceJokerColor;
 					Helpers.HelpLeftJC ++;
 					PlayerPrefs.SetInt("HLJC", Helpers.HelpLeftJC);
 					
@@ -239,15 +239,15 @@ public class ShopAndTrade : MonoBehaviour
 			case 5:
 			
 			// Check if player has enough coins
-	    	if (GameData.Coins >= 200)
+	    	if (GameData.Coins >= priceFireball)
 			{        
 		 		if (Helpers.HelpLeftFBL < 99)
 				{
 					if (Audio.Instance != null) {
 						Audio.Instance.PlaySoundDelay("shop_coin", 0.01f);
 					}
-					GameData.Coins -= 200;
-					coinsToAdd = -200;
+					GameData.Coins -= priceFireball;
+					coinsToAdd = -priceFireball;
 					Helpers.HelpLeftFBL ++;
 					PlayerPrefs.SetInt("HLFBL", Helpers.HelpLeftFBL);
 					
@@ -374,7 +374,7 @@ public class ShopAndTrade : MonoBehaviour
 		// The flag is set to true before the availability call. Start and the boosters menu make
 		// the same call with it cleared.
 		ZenvirixCMS.bPlayVideoReward = true;
-		ZenvirixCMS.Instance.IsVideoRewardAvailable(3);
+		ZenvirixCMS.Instance.IsVideoRewardAvailable(ZenvirixCMS.VIDEO_REWARD_ID);
 	}
 
 	public void FinishWatchingVideo ()

@@ -90,8 +90,8 @@ public class SplashScreen : MonoBehaviour
 			// interstitial instead.
 			if (GameData.RemoveAds != 2)
 			{
-				ZenvirixCMS.Instance.ShowExitInterstitial(5);
-				Debug.Log("EXIT INTERSTITAL, ID=" + 5);
+				ZenvirixCMS.Instance.ShowExitInterstitial(ZenvirixCMS.EXIT_INTERSTITIAL_ID);
+				Debug.Log("EXIT INTERSTITAL, ID=" + ZenvirixCMS.EXIT_INTERSTITIAL_ID);
 			}
 			else
 			{
