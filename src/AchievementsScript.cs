@@ -226,20 +226,20 @@ public class AchievementsScript : MonoBehaviour {
 	}
 
 	public static void SolvedWithLastBubble(){ // 1
-		int push = 0;
+		int timesSolved = 0;
 		// Slot 1 holds a count from "0" to "4" and then "Y". Once it is "Y", TryParse fails and
 		// nothing changes. The first win also unlocks slot 0.
-		if(int.TryParse(achivementsData[1], out push)){
-			push++;
+		if(int.TryParse(achivementsData[1], out timesSolved)){
+			timesSolved++;
 			// These unlocks set "Y" but show no notification, unlike the other triggers.
-			if(push == 1){ // Prvi put
+			if(timesSolved == 1){ // Prvi put
 				achivementsData[0] = "Y";  // Briškula sa ostalim izolovanom kuglom
 				achivementsData[1] = "1";  // Reši sa poslednjom kuglom
 			}
-			else if(push < 5){
-				achivementsData[1] = push.ToString();  // Reši sa poslednjom kuglom
+			else if(timesSolved < 5){
+				achivementsData[1] = timesSolved.ToString();  // Reši sa poslednjom kuglom
 			}
-			else if(push == 5){ // Peti put
+			else if(timesSolved == 5){ // Peti put
 				achivementsData[1] = "Y";  // Reši sa poslednjom kuglom
 			}
 		}
@@ -292,17 +292,17 @@ public class AchievementsScript : MonoBehaviour {
 	}
 
 	public static void BubblesPopped(int value){
-		int oo = 100;
-		int oof = 200;
-		int ooft = 300;
-		int ooff = 340;
-		int fhy = 380;
-		int fhyt = 420;
-		int fiv = 500;
+		int milestone100 = 100;
+		int milestone200 = 200;
+		int milestone300 = 300;
+		int milestone340 = 340;
+		int milestone380 = 380;
+		int milestone420 = 420;
+		int milestone500 = 500;
 		// Each milestone fires once, when one call's value carries the running total across the
 		// threshold. For example, with 95 stored and value 10, the 100 milestone fires. Several
 		// milestones can fire in the same call.
-		if(achivementsData[12] == "M" && bubblesPopped < oo && (value + bubblesPopped) >= oo){ // Izbacio 100 kuglica
+		if(achivementsData[12] == "M" && bubblesPopped < milestone100 && (value + bubblesPopped) >= milestone100){ // Izbacio 100 kuglica
 			achivementsData[12] = "Y";
 			SaveAchievements(); // Snimanje podataka u PlayerPrefs
 			// The total saved here is the value before this call's bubbles are added, and
@@ -314,7 +314,7 @@ public class AchievementsScript : MonoBehaviour {
 				temp.GetComponent<AchievementNotification>().ShowAchievementNotification(13);
 			}
 		}
-		if(achivementsData[13] == "M" && bubblesPopped < oof && (value + bubblesPopped) >= oof){ // Izbacio 200 kuglica
+		if(achivementsData[13] == "M" && bubblesPopped < milestone200 && (value + bubblesPopped) >= milestone200){ // Izbacio 200 kuglica
 			achivementsData[13] = "Y";
 			SaveAchievements(); // Snimanje podataka u PlayerPrefs
 			SavePoppedBubbles();
@@ -323,7 +323,7 @@ public class AchievementsScript : MonoBehaviour {
 				temp.GetComponent<AchievementNotification>().ShowAchievementNotification(14);
 			}
 		}
-		if(achivementsData[14] == "M" && bubblesPopped < ooft && (value + bubblesPopped) >= ooft){ // Izbacio 300 kuglica
+		if(achivementsData[14] == "M" && bubblesPopped < milestone300 && (value + bubblesPopped) >= milestone300){ // Izbacio 300 kuglica
 			achivementsData[14] = "Y";
 			SaveAchievements(); // Snimanje podataka u PlayerPrefs
 			SavePoppedBubbles();
@@ -332,7 +332,7 @@ public class AchievementsScript : MonoBehaviour {
 				temp.GetComponent<AchievementNotification>().ShowAchievementNotification(15);
 			}
 		}
-		if(achivementsData[15] == "M" && bubblesPopped < ooff && (value + bubblesPopped) >= ooff){ // Izbacio 340 kuglica
+		if(achivementsData[15] == "M" && bubblesPopped < milestone340 && (value + bubblesPopped) >= milestone340){ // Izbacio 340 kuglica
 			achivementsData[15] = "Y";
 			SaveAchievements(); // Snimanje podataka u PlayerPrefs
 			SavePoppedBubbles();
@@ -341,7 +341,7 @@ public class AchievementsScript : MonoBehaviour {
 				temp.GetComponent<AchievementNotification>().ShowAchievementNotification(16);
 			}
 		}
-		if(achivementsData[16] == "M" && bubblesPopped < fhy && (value + bubblesPopped) >= fhy){ // Izbacio 380 kuglica
+		if(achivementsData[16] == "M" && bubblesPopped < milestone380 && (value + bubblesPopped) >= milestone380){ // Izbacio 380 kuglica
 			achivementsData[16] = "Y";
 			SaveAchievements(); // Snimanje podataka u PlayerPrefs
 			SavePoppedBubbles();
@@ -350,7 +350,7 @@ public class AchievementsScript : MonoBehaviour {
 				temp.GetComponent<AchievementNotification>().ShowAchievementNotification(17);
 			}
 		}
-		if(achivementsData[17] == "M" && bubblesPopped < fhyt && (value + bubblesPopped) >= fhyt){ // Izbacio 420 kuglica
+		if(achivementsData[17] == "M" && bubblesPopped < milestone420 && (value + bubblesPopped) >= milestone420){ // Izbacio 420 kuglica
 			achivementsData[17] = "Y";
 			SaveAchievements(); // Snimanje podataka u PlayerPrefs
 			SavePoppedBubbles();
@@ -359,7 +359,7 @@ public class AchievementsScript : MonoBehaviour {
 				temp.GetComponent<AchievementNotification>().ShowAchievementNotification(18);
 			}
 		}
-		if(achivementsData[18] == "M" && bubblesPopped < fiv && (value + bubblesPopped) >= fiv){ // Izbacio 500 kuglica
+		if(achivementsData[18] == "M" && bubblesPopped < milestone500 && (value + bubblesPopped) >= milestone500){ // Izbacio 500 kuglica
 			achivementsData[18] = "Y";
 			SaveAchievements(); // Snimanje podataka u PlayerPrefs
 			SavePoppedBubbles();
@@ -484,19 +484,19 @@ public class AchievementsScript : MonoBehaviour {
 		int id = 0;
 		foreach (XmlNode ach in achs){
 			id = int.Parse(ach.Attributes.GetNamedItem("Id").Value);
-			AchievementData levelInfo = new AchievementData();
-			levelInfo.name = ach.SelectSingleNode("Name").InnerText;
+			AchievementData achData = new AchievementData();
+			achData.name = ach.SelectSingleNode("Name").InnerText;
 			// Literal "\n" in the XML becomes a real line break. The notification turns it back
 			// into a space.
-			levelInfo.description = ach.SelectSingleNode("Description").InnerText.Replace("\\n", "\n");
+			achData.description = ach.SelectSingleNode("Description").InnerText.Replace("\\n", "\n");
 			// Reward text has the form "type:amount", for example "C:50" for coins or "HH:2" for a
 			// booster. A reward with no colon throws on temp[1].
 			string[] temp = ach.SelectSingleNode("Reward").InnerText.Split(new char[]{':'}, System.StringSplitOptions.RemoveEmptyEntries);
-			levelInfo.reward = int.Parse(temp[1]);
-			levelInfo.rewardType = temp[0];
+			achData.reward = int.Parse(temp[1]);
+			achData.rewardType = temp[0];
 			// When two entries share an Id, the first one wins.
 			if(!achievementsList.ContainsKey(id)){
-				achievementsList.Add(id, levelInfo);
+				achievementsList.Add(id, achData);
 			}
 		}
 	}

@@ -85,7 +85,7 @@ public class Audio : MonoBehaviour {
 	public AudioSource shop_coin;
 	public AudioSource shop_not_enough_coins;
 
-	bool bSoundOn=true;
+	bool bMusicOn=true;
 	bool bFXOn=true;
 	int BOILER_no = 1;
 	int SPIDER_no = 1;
@@ -101,7 +101,7 @@ public class Audio : MonoBehaviour {
 	/// </summary>
 	public bool MusicEnabled {
 
-		get { return bSoundOn; }
+		get { return bMusicOn; }
 
 		set {
 			if (value) {
@@ -427,7 +427,7 @@ public class Audio : MonoBehaviour {
 	}
 
 	public void MusicOn() {
-		bSoundOn = true;
+		bMusicOn = true;
 
 		for (int i=0; i<AllMusic.Length; i++) {
 			AllMusic[i].volume = jacinaMuzike[i];
@@ -437,7 +437,7 @@ public class Audio : MonoBehaviour {
 	/// The current volumes are saved before being zeroed so that MusicOn can restore them.
 	/// </summary>
 	public void MusicOff() {
-		bSoundOn = false;
+		bMusicOn = false;
 		for (int i=0; i<AllMusic.Length; i++) {
 			jacinaMuzike [i] = AllMusic [i].volume;
 			AllMusic[i].volume = 0;

@@ -117,7 +117,7 @@ public class BFireball : MonoBehaviour {
 			v1 = pos2d + new Vector2(-distRC*compY, distRC*compX);
 			v3 = pos2d + new Vector2(distRC*compY, -distRC*compX);
 			RaycastHit2D[] hits = Physics2D.RaycastAll(v1, BDir, 50, 1 << LayerMask.NameToLayer("Bubbles"));
-			RaycastHit2D[] hito = Physics2D.RaycastAll(v3, BDir, 50, 1 << LayerMask.NameToLayer("Bubbles"));
+			RaycastHit2D[] hits3 = Physics2D.RaycastAll(v3, BDir, 50, 1 << LayerMask.NameToLayer("Bubbles"));
 			foreach (Collider2D ec in Game.Pozicije) {
 				ec.enabled = false;
 			}
@@ -126,7 +126,7 @@ public class BFireball : MonoBehaviour {
 					rch.transform.GetComponent<Collider2D>().enabled = true;
 				}
 			}
-			foreach (RaycastHit2D rch in hito) {
+			foreach (RaycastHit2D rch in hits3) {
 				if(Game.Pozicije.Contains(rch.transform.GetComponent<Collider2D>())){
 					rch.transform.GetComponent<Collider2D>().enabled = true;
 				}

@@ -426,7 +426,7 @@ public class ShopAndTrade : MonoBehaviour
 	public void SetWatchVideoButtons(bool videoAwailable){
 		
 		
-		Color dosturnijaCprt = new Color(1f, 1f, 1f, 0.5f);
+		Color unavailableColor = new Color(1f, 1f, 1f, 0.5f);
 		for(int i = 0; i < WatchVideoButtons.Length; i++)
 		{
 			Image b = WatchVideoButtons[i].GetComponent<Image>();		
@@ -449,13 +449,13 @@ public class ShopAndTrade : MonoBehaviour
 			{
 				WatchVideoButtons[i].enabled = false;
 				if(b != null)
-					b.color = dosturnijaCprt;
+					b.color = unavailableColor;
 				foreach (Transform b1 in WatchVideoButtons[i].transform)
 				{
 					if(b1.name != "imgVideoNotAvailable"){
 						b = b1.GetComponent<Image>();
 						if(b != null)
-							b.color = dosturnijaCprt;
+							b.color = unavailableColor;
 					}else{
 						b1.gameObject.SetActive(true);
 					}

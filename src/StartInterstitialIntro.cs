@@ -45,13 +45,13 @@ public class StartInterstitialIntro : MonoBehaviour {
 	{
 		yield return new WaitForSeconds(0.2f);
 		
-		float currentTime = Time.time;
-		while (Time.time - currentTime <= timeout && !stopTimer)
+		float startTime = Time.time;
+		while (Time.time - startTime <= timeout && !stopTimer)
 		{
 			
 			
 			if (!speedUp) {
-				step = (Time.time - currentTime)/timeout;
+				step = (Time.time - startTime)/timeout;
 				progressBar.fillAmount = step;
 				
 				
