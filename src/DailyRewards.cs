@@ -68,7 +68,7 @@ public class DailyRewards : UnityEngine.MonoBehaviour {
         UnityEngine.PlayerPrefs.SetString("dataR", record);
         if (nagrada < 5) {
             // The int overload returns 0 to 4, so imageDR needs at least five entries.
-            rnd = UnityEngine.Mathf.FloorToInt((float)UnityEngine.Random.Range(0, 5));
+            rnd = UnityEngine.Mathf.FloorToInt(UnityEngine.Random.Range(0, 5));
             imageDR[rnd].enabled = true;
             imageDRCoins.enabled = false;
             Helpers.AddBoosterDailyRewards(rnd);

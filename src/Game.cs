@@ -250,7 +250,7 @@ public class Game : MonoBehaviour
         // something on the board.
         TestColors();
 
-        nextBubbleType = (Game.BubbleType)variranjeB[Mathf.FloorToInt((float)UnityEngine.Random.Range(0, 5))];
+        nextBubbleType = (Game.BubbleType)variranjeB[Mathf.FloorToInt(UnityEngine.Random.Range(0, 5))];
 
         Time.timeScale = 1;
 
@@ -371,7 +371,7 @@ public class Game : MonoBehaviour
             nextBubbleType = ReturnBubbleType(nextBubbleSprite);
             shootBubbleType = nextBubbleType;
 
-            nextBubbleType = (Game.BubbleType)variranjeB[Mathf.FloorToInt((float)UnityEngine.Random.Range(0, 5))];
+            nextBubbleType = (Game.BubbleType)variranjeB[Mathf.FloorToInt(UnityEngine.Random.Range(0, 5))];
 
             foreach (var item in Pozicije)
             {
@@ -580,8 +580,8 @@ public class Game : MonoBehaviour
         }
         else
         {
-            int no = Mathf.FloorToInt((float)UnityEngine.Random.Range(0, 5));
-            return (Game.BubbleType)variranjeB[Mathf.FloorToInt((float)UnityEngine.Random.Range(0, 5))];
+            int no = Mathf.FloorToInt(UnityEngine.Random.Range(0, 5));
+            return (Game.BubbleType)variranjeB[Mathf.FloorToInt(UnityEngine.Random.Range(0, 5))];
         }
     }
 
@@ -978,7 +978,7 @@ public class Game : MonoBehaviour
     {
         if (!bojeNaEkranu.Contains((int)nextBubbleType))
         {
-            nextBubbleType = (Game.BubbleType)variranjeB[Mathf.FloorToInt((float)UnityEngine.Random.Range(0, 5))];
+            nextBubbleType = (Game.BubbleType)variranjeB[Mathf.FloorToInt(UnityEngine.Random.Range(0, 5))];
 
             switch (nextBubbleType)
             {
@@ -1005,7 +1005,7 @@ public class Game : MonoBehaviour
 
         if (GameObject.Find("BULLET") != null && !bojeNaEkranu.Contains((int)shootBubbleType))
         {
-            shootBubbleType = (Game.BubbleType)variranjeB[Mathf.FloorToInt((float)UnityEngine.Random.Range(0, 5))];
+            shootBubbleType = (Game.BubbleType)variranjeB[Mathf.FloorToInt(UnityEngine.Random.Range(0, 5))];
             CreateShootBubble();
         }
     }
@@ -1045,7 +1045,7 @@ public class Game : MonoBehaviour
         for (int i = 0; i < 10; i++)
         {
             temp = variranjeB[i % variranjeB.Length];
-            randomInd = Mathf.FloorToInt((float)UnityEngine.Random.Range(0, variranjeB.Length));
+            randomInd = Mathf.FloorToInt(UnityEngine.Random.Range(0, variranjeB.Length));
             variranjeB[i % variranjeB.Length] = variranjeB[randomInd];
             variranjeB[randomInd] = temp;
         }
@@ -1058,7 +1058,7 @@ public class Game : MonoBehaviour
     int OdaberiBoju(string s)
     {
         string[] bbls = s.Split(new char[] { '-' }, System.StringSplitOptions.RemoveEmptyEntries);
-        int rnd = Mathf.FloorToInt((float)UnityEngine.Random.Range(0, bbls.Length));
+        int rnd = Mathf.FloorToInt(UnityEngine.Random.Range(0, bbls.Length));
         int bblNo;
         if (int.TryParse(bbls[rnd], out bblNo))
         {
@@ -1163,7 +1163,7 @@ public class Game : MonoBehaviour
                             empty.name = poz.transform.name.Remove(0, 1);
                             empty.transform.parent = poz.transform;
                             empty.transform.localPosition = Vector3.zero;
-                            Bubble2 bjuti = (Bubble2)empty.GetComponent<Bubble2>();
+                            Bubble2 bjuti = empty.GetComponent<Bubble2>();
                             bjuti.RB = CountP;
                             // PrefNo 1000 marks a non-colour bubble. TestColors and DodajKuglicu
                             // ignore it.
@@ -1195,7 +1195,7 @@ public class Game : MonoBehaviour
                                 boss7.name = "BOSS_" + poz.transform.name.Remove(0, 1);
                                 boss7.transform.parent = poz.transform;
                                 boss7.transform.localPosition = Vector3.zero;
-                                colorNo = variranjeB[Mathf.FloorToInt((float)UnityEngine.Random.Range(0, 5))];
+                                colorNo = variranjeB[Mathf.FloorToInt(UnityEngine.Random.Range(0, 5))];
                                 boss.InitBoss(boss7.transform, redProvera, kolonaProvera, CountP, "7", colorNo);
                                 BubbleType bt = (BubbleType)colorNo;
                                 switch (bt)
@@ -1231,7 +1231,7 @@ public class Game : MonoBehaviour
                             empty2.name = poz.transform.name.Remove(0, 1);
                             empty2.transform.parent = poz.transform;
                             empty2.transform.localPosition = Vector3.zero;
-                            Bubble2 bbl2 = (Bubble2)empty2.GetComponent<Bubble2>();
+                            Bubble2 bbl2 = empty2.GetComponent<Bubble2>();
                             bbl2.RB = CountP;
                             bbl2.PrefNo = colorNo; 
                             bbl2.Red = redProvera;
@@ -1251,7 +1251,7 @@ public class Game : MonoBehaviour
                             tntGO.name = poz.transform.name.Remove(0, 1);
                             tntGO.transform.parent = poz.transform;
                             tntGO.transform.localPosition = Vector3.zero;
-                            Bubble2 tntB = (Bubble2)tntGO.GetComponent<Bubble2>();
+                            Bubble2 tntB = tntGO.GetComponent<Bubble2>();
                             tntB.RB = CountP;
                             tntB.PrefNo = 1000;
                             tntB.Red = redProvera;
@@ -1265,12 +1265,12 @@ public class Game : MonoBehaviour
                             bbl.name = poz.transform.name.Remove(0, 1);
                             bbl.transform.parent = poz.transform;
                             bbl.transform.localPosition = Vector3.zero;
-                            Bubble2 bblB = (Bubble2)bbl.GetComponent<Bubble2>();
+                            Bubble2 bblB = bbl.GetComponent<Bubble2>();
                             bblB.RB = CountP;
                             // PrefNo 7 marks a double-hit bubble, whose real colour is in
                             // doubleHitColorNo.
                             bblB.PrefNo = 7;
-                            bblB.doubleHitColorNo = variranjeB[Mathf.FloorToInt((float)UnityEngine.Random.Range(0, 5))];
+                            bblB.doubleHitColorNo = variranjeB[Mathf.FloorToInt(UnityEngine.Random.Range(0, 5))];
                             bblB.Red = redProvera;
                             bblB.Kolona = kolonaProvera;
                             bblB.bDoubleHitBubble = true;
@@ -1282,7 +1282,7 @@ public class Game : MonoBehaviour
                             bbl.name = poz.transform.name.Remove(0, 1);
                             bbl.transform.parent = poz.transform;
                             bbl.transform.localPosition = Vector3.zero;
-                            Bubble2 bblS = (Bubble2)bbl.GetComponent<Bubble2>();
+                            Bubble2 bblS = bbl.GetComponent<Bubble2>();
                             bblS.RB = CountP;
                             bblS.PrefNo = 8;
                             bblS.Red = redProvera;
@@ -1290,7 +1290,7 @@ public class Game : MonoBehaviour
                             bblS.bStone = true;
                             raspored.Add(bbl.name, bblS);
                             // Stones use one of the first four rock sprites.
-                            bblS.GetComponent<SpriteRenderer>().sprite = sRock[UnityEngine.Mathf.FloorToInt((float)UnityEngine.Random.Range(0,4))];
+                            bblS.GetComponent<SpriteRenderer>().sprite = sRock[UnityEngine.Mathf.FloorToInt(UnityEngine.Random.Range(0,4))];
                         }
                         else
                         {
@@ -1301,7 +1301,7 @@ public class Game : MonoBehaviour
                                 bbl.name = poz.transform.name.Remove(0, 1);
                                 bbl.transform.parent = poz.transform;
                                 bbl.transform.localPosition = Vector3.zero;
-                                Bubble2 bblB = (Bubble2)bbl.GetComponent<Bubble2>();
+                                Bubble2 bblB = bbl.GetComponent<Bubble2>();
                                 bblB.RB = CountP;
                                 bblB.PrefNo = bn;
                                 bblB.Red = redProvera;
@@ -1449,7 +1449,7 @@ public class Game : MonoBehaviour
                                 bbl.name = poz.transform.name.Remove(0, 1);
                                 bbl.transform.parent = poz.transform;
                                 bbl.transform.localPosition = Vector3.zero;
-                                Bubble2 tntB = (Bubble2)bbl.GetComponent<Bubble2>();
+                                Bubble2 tntB = bbl.GetComponent<Bubble2>();
                                 tntB.RB = CountP;
                                 tntB.PrefNo = bn;
                                 tntB.Red = redProvera;
@@ -1465,7 +1465,7 @@ public class Game : MonoBehaviour
                                 bbl.name = poz.transform.name.Remove(0, 1);
                                 bbl.transform.parent = poz.transform;
                                 bbl.transform.localPosition = Vector3.zero;
-                                Bubble2 tntB = (Bubble2)bbl.GetComponent<Bubble2>();
+                                Bubble2 tntB = bbl.GetComponent<Bubble2>();
                                 tntB.RB = CountP;
                                 tntB.PrefNo = 1000;
                                 tntB.Red = redProvera;
@@ -1481,7 +1481,7 @@ public class Game : MonoBehaviour
                                 tntGO.name = poz.transform.name.Remove(0, 1);
                                 tntGO.transform.parent = poz.transform;
                                 tntGO.transform.localPosition = Vector3.zero;
-                                Bubble2 tntB = (Bubble2)tntGO.GetComponent<Bubble2>();
+                                Bubble2 tntB = tntGO.GetComponent<Bubble2>();
                                 tntB.RB = CountP;
                                 tntB.PrefNo = 1000;
                                 tntB.Red = redProvera;
@@ -1495,10 +1495,10 @@ public class Game : MonoBehaviour
                                 bbl.name = poz.transform.name.Remove(0, 1);
                                 bbl.transform.parent = poz.transform;
                                 bbl.transform.localPosition = Vector3.zero;
-                                Bubble2 bblB = (Bubble2)bbl.GetComponent<Bubble2>();
+                                Bubble2 bblB = bbl.GetComponent<Bubble2>();
                                 bblB.RB = CountP;
                                 bblB.PrefNo = 7;
-                                bblB.doubleHitColorNo = variranjeB[Mathf.FloorToInt((float)UnityEngine.Random.Range(0, 5))];
+                                bblB.doubleHitColorNo = variranjeB[Mathf.FloorToInt(UnityEngine.Random.Range(0, 5))];
                                 bblB.Red = redProvera;
                                 bblB.Kolona = kolonaProvera;
                                 bblB.bDoubleHitBubble = true;
@@ -1510,7 +1510,7 @@ public class Game : MonoBehaviour
                                 bbl.name = poz.transform.name.Remove(0, 1);
                                 bbl.transform.parent = poz.transform;
                                 bbl.transform.localPosition = Vector3.zero;
-                                Bubble2 bblS = (Bubble2)bbl.GetComponent<Bubble2>();
+                                Bubble2 bblS = bbl.GetComponent<Bubble2>();
                                 bblS.RB = CountP;
                                 bblS.PrefNo = 8;
                                 bblS.Red = redProvera;
@@ -1594,7 +1594,7 @@ public class Game : MonoBehaviour
                             empty.name = poz.transform.name.Remove(0, 1);
                             empty.transform.parent = poz.transform;
                             empty.transform.localPosition = Vector3.zero;
-                            Bubble2 bjuti = (Bubble2)empty.GetComponent<Bubble2>();
+                            Bubble2 bjuti = empty.GetComponent<Bubble2>();
                             bjuti.RB = CountP;
                             bjuti.PrefNo = 1000;
                             bjuti.Red = redProvera;
@@ -1614,7 +1614,7 @@ public class Game : MonoBehaviour
                             tntGO.name = poz.transform.name.Remove(0, 1);
                             tntGO.transform.parent = poz.transform;
                             tntGO.transform.localPosition = Vector3.zero;
-                            Bubble2 tntB = (Bubble2)tntGO.GetComponent<Bubble2>();
+                            Bubble2 tntB = tntGO.GetComponent<Bubble2>();
                             tntB.RB = CountP;
                             tntB.PrefNo = 1000;
                             tntB.Red = redProvera;
@@ -1628,10 +1628,10 @@ public class Game : MonoBehaviour
                             bbl.name = poz.transform.name.Remove(0, 1);
                             bbl.transform.parent = poz.transform;
                             bbl.transform.localPosition = Vector3.zero;
-                            Bubble2 bblB = (Bubble2)bbl.GetComponent<Bubble2>();
+                            Bubble2 bblB = bbl.GetComponent<Bubble2>();
                             bblB.RB = CountP;
                             bblB.PrefNo = 7;
-                            bblB.doubleHitColorNo = variranjeB[Mathf.FloorToInt((float)UnityEngine.Random.Range(0, 5))];
+                            bblB.doubleHitColorNo = variranjeB[Mathf.FloorToInt(UnityEngine.Random.Range(0, 5))];
                             bblB.Red = redProvera;
                             bblB.Kolona = kolonaProvera;
                             bblB.bDoubleHitBubble = true;
@@ -1643,7 +1643,7 @@ public class Game : MonoBehaviour
                             bbl.name = poz.transform.name.Remove(0, 1);
                             bbl.transform.parent = poz.transform;
                             bbl.transform.localPosition = Vector3.zero;
-                            Bubble2 bblS = (Bubble2)bbl.GetComponent<Bubble2>();
+                            Bubble2 bblS = bbl.GetComponent<Bubble2>();
                             bblS.RB = CountP;
                             bblS.PrefNo = 8;
                             bblS.Red = redProvera;
@@ -1660,7 +1660,7 @@ public class Game : MonoBehaviour
                                 bbl.name = poz.transform.name.Remove(0, 1);
                                 bbl.transform.parent = poz.transform;
                                 bbl.transform.localPosition = Vector3.zero;
-                                Bubble2 bblB = (Bubble2)bbl.GetComponent<Bubble2>();
+                                Bubble2 bblB = bbl.GetComponent<Bubble2>();
                                 bblB.RB = CountP;
                                 bblB.PrefNo = bn;
                                 bblB.Red = redProvera;
@@ -1799,7 +1799,7 @@ public class Game : MonoBehaviour
                 }
                 // Range(-1,1) with ints gives -1 or 0, and Mathf.Sign(0) is 1, so the push goes
                 // either way.
-                bbl2.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Sign((float)UnityEngine.Random.Range(-1, 1)) * UnityEngine.Random.Range(80, 150), (float)UnityEngine.Random.Range(50, 100)));
+                bbl2.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Sign(UnityEngine.Random.Range(-1, 1)) * UnityEngine.Random.Range(80, 150), UnityEngine.Random.Range(50, 100)));
                 bbl2.transform.localRotation = Quaternion.identity;
                 bbl2.GetComponent<Rigidbody2D>().fixedAngle = true;
                 bbl2.IzbaciIzListeSuseda(bbl2);
@@ -1844,7 +1844,7 @@ public class Game : MonoBehaviour
                     bbl2.gameObject.GetComponent<Collider2D>().isTrigger = false;
                     bbl2.gameObject.GetComponent<Collider2D>().enabled = true;
                 }
-                bbl2.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Sign((float)UnityEngine.Random.Range(-1, 1)) * UnityEngine.Random.Range(80, 150), (float)UnityEngine.Random.Range(50, 100)));
+                bbl2.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Sign(UnityEngine.Random.Range(-1, 1)) * UnityEngine.Random.Range(80, 150), UnityEngine.Random.Range(50, 100)));
                 bbl2.transform.localRotation = Quaternion.identity;
                 bbl2.GetComponent<Rigidbody2D>().fixedAngle = true;
                 bbl2.IzbaciIzListeSuseda(bbl2);
@@ -1954,7 +1954,7 @@ public class Game : MonoBehaviour
                     bbl2.gameObject.GetComponent<Collider2D>().isTrigger = false;
                     bbl2.gameObject.GetComponent<Collider2D>().enabled = true;
                 }
-                bbl2.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Sign((float)UnityEngine.Random.Range(-1, 1)) * UnityEngine.Random.Range(80, 150), (float)UnityEngine.Random.Range(50, 100)));
+                bbl2.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Sign(UnityEngine.Random.Range(-1, 1)) * UnityEngine.Random.Range(80, 150), UnityEngine.Random.Range(50, 100)));
                 bbl2.transform.localRotation = Quaternion.identity;
                 bbl2.GetComponent<Rigidbody2D>().fixedAngle = true;
                 bbl2.IzbaciIzListeSuseda(bbl2);
@@ -2089,7 +2089,7 @@ public class Game : MonoBehaviour
                         bbl2.gameObject.GetComponent<Collider2D>().isTrigger = false;
                         bbl2.gameObject.GetComponent<Collider2D>().enabled = true;
                     }
-                    bbl2.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Sign((float)UnityEngine.Random.Range(-1, 1)) * UnityEngine.Random.Range(80, 150), (float)UnityEngine.Random.Range(50, 100)));
+                    bbl2.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Sign(UnityEngine.Random.Range(-1, 1)) * UnityEngine.Random.Range(80, 150), UnityEngine.Random.Range(50, 100)));
                     bbl2.transform.localRotation = Quaternion.identity;
                     bbl2.GetComponent<Rigidbody2D>().fixedAngle = true;
                     Spojeno.Remove(bbl2);
@@ -2186,7 +2186,7 @@ public class Game : MonoBehaviour
                         bbl2.gameObject.GetComponent<Collider2D>().isTrigger = false;
                         bbl2.gameObject.GetComponent<Collider2D>().enabled = true;
                     }
-                    bbl2.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Sign((float)UnityEngine.Random.Range(-1, 1)) * UnityEngine.Random.Range(80, 150), (float)UnityEngine.Random.Range(50, 100)));
+                    bbl2.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Sign(UnityEngine.Random.Range(-1, 1)) * UnityEngine.Random.Range(80, 150), UnityEngine.Random.Range(50, 100)));
                     bbl2.transform.localRotation = Quaternion.identity;
                     bbl2.GetComponent<Rigidbody2D>().fixedAngle = true;
                     Spojeno.Remove(bbl2);
@@ -2286,7 +2286,7 @@ public class Game : MonoBehaviour
                         bbl2.gameObject.GetComponent<Collider2D>().isTrigger = false;
                         bbl2.gameObject.GetComponent<Collider2D>().enabled = true;
                     }
-                    bbl2.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Sign((float)UnityEngine.Random.Range(-1, 1)) * UnityEngine.Random.Range(80, 150), (float)UnityEngine.Random.Range(50, 100)));
+                    bbl2.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Sign(UnityEngine.Random.Range(-1, 1)) * UnityEngine.Random.Range(80, 150), UnityEngine.Random.Range(50, 100)));
                     bbl2.transform.localRotation = Quaternion.identity;
                     bbl2.GetComponent<Rigidbody2D>().fixedAngle = true;
                     Spojeno.Remove(bbl2);
@@ -2377,7 +2377,7 @@ public class Game : MonoBehaviour
                         bbl2.gameObject.GetComponent<Collider2D>().isTrigger = false;
                         bbl2.gameObject.GetComponent<Collider2D>().enabled = true;
                     }
-                    bbl2.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Sign((float)UnityEngine.Random.Range(-1, 1)) * UnityEngine.Random.Range(80, 150), (float)UnityEngine.Random.Range(50, 100)));
+                    bbl2.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Sign(UnityEngine.Random.Range(-1, 1)) * UnityEngine.Random.Range(80, 150), UnityEngine.Random.Range(50, 100)));
                     bbl2.transform.localRotation = Quaternion.identity;
                     bbl2.GetComponent<Rigidbody2D>().fixedAngle = true;
                     Spojeno.Remove(bbl2);
@@ -2553,7 +2553,7 @@ public class Game : MonoBehaviour
         GameObject.Find("Particles").SendMessage("Confetti");
         if (TipNivoa == "ADDB")
         {
-            BubblesLeft = Mathf.FloorToInt((float)UnityEngine.Random.Range(5, 10));
+            BubblesLeft = Mathf.FloorToInt(UnityEngine.Random.Range(5, 10));
         }
 
         int tmpBL = BubblesLeft;
@@ -2561,7 +2561,7 @@ public class Game : MonoBehaviour
         {
             // Unrestricted palette, so bonus bubbles can be any colour.
             variranjeB = new int[] { 0, 1, 2, 3, 4 };
-            shootBubbleType = (Game.BubbleType)variranjeB[Mathf.FloorToInt((float)UnityEngine.Random.Range(0, 5))];
+            shootBubbleType = (Game.BubbleType)variranjeB[Mathf.FloorToInt(UnityEngine.Random.Range(0, 5))];
 
             nextBubbleType = shootBubbleType;
 
@@ -2656,7 +2656,7 @@ public class Game : MonoBehaviour
                 NextBubble.sprite = null;
             }
 
-            _ShootBubble.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Sign((float)UnityEngine.Random.Range(-1, 1)) * UnityEngine.Random.Range(100, 150), (float)UnityEngine.Random.Range(900, 1200)));
+            _ShootBubble.GetComponent<Rigidbody2D>().AddForce(new Vector2(Mathf.Sign(UnityEngine.Random.Range(-1, 1)) * UnityEngine.Random.Range(100, 150), UnityEngine.Random.Range(900, 1200)));
             GameObject shootBubble = GameObject.Find("BULLET");
             if (shootBubble != null)
             {
@@ -2675,7 +2675,7 @@ public class Game : MonoBehaviour
     public void DodajKuglicu(Transform _parent, int _najbliziPrefNo, UnityEngine.Vector3 pozicija)
     {
         int rb = 0;
-        int prefNo = Mathf.FloorToInt((float)UnityEngine.Random.Range(0, variranjeB.Length));
+        int prefNo = Mathf.FloorToInt(UnityEngine.Random.Range(0, variranjeB.Length));
         if (int.TryParse(_parent.name.Remove(0, 1), out rb))
         {
             if ((_najbliziPrefNo != -2) && _najbliziPrefNo !=1000 && _najbliziPrefNo != 7 && _najbliziPrefNo != 8)
@@ -2687,7 +2687,7 @@ public class Game : MonoBehaviour
             bbl.name = _parent.name.Remove(0, 1);
             bbl.transform.parent = _parent;
             bbl.transform.position = pozicija;
-            Bubble2 bblB = (Bubble2)bbl.GetComponent<Bubble2>();
+            Bubble2 bblB = bbl.GetComponent<Bubble2>();
             bblB.RB = rb;
             bblB.PrefNo = prefNo;
             // Red -1 marks a bubble that did not come from the level layout.
@@ -2729,7 +2729,7 @@ public class Game : MonoBehaviour
 
         MainChar.NewState = MainChar.CharacterState.Happy;
 
-        nextBubbleType = (Game.BubbleType)variranjeB[Mathf.FloorToInt((float)UnityEngine.Random.Range(0, 5))];
+        nextBubbleType = (Game.BubbleType)variranjeB[Mathf.FloorToInt(UnityEngine.Random.Range(0, 5))];
         CreteNextBubble();
     }
 
@@ -2747,7 +2747,7 @@ public class Game : MonoBehaviour
         MainChar.NewState = MainChar.CharacterState.Happy;
         if (GameObject.Find("BULLET") == null)
         {
-            nextBubbleType = (Game.BubbleType)variranjeB[Mathf.FloorToInt((float)UnityEngine.Random.Range(0, 5))];
+            nextBubbleType = (Game.BubbleType)variranjeB[Mathf.FloorToInt(UnityEngine.Random.Range(0, 5))];
             CreteNextBubble();
         }
 }
@@ -2764,7 +2764,7 @@ public class Game : MonoBehaviour
             return;
         }
 
-        int pomInd = Mathf.FloorToInt((float)UnityEngine.Random.Range(0, variranjeB.Length));
+        int pomInd = Mathf.FloorToInt(UnityEngine.Random.Range(0, variranjeB.Length));
         int oldColor = variranjeB[pomInd];
         // If the palette holds only one colour, newColor stays equal to oldColor.
         int newColor = variranjeB[pomInd];
@@ -2788,7 +2788,7 @@ public class Game : MonoBehaviour
                     i2++;
                 }
             }
-            int rnd = Mathf.FloorToInt((float)UnityEngine.Random.Range(0, newColors.Length));
+            int rnd = Mathf.FloorToInt(UnityEngine.Random.Range(0, newColors.Length));
             oldColor = newColors[rnd];
             for (int i = 0; i < newColors.Length; i++)
             {
@@ -2957,8 +2957,8 @@ public class Game : MonoBehaviour
         int c1 = 0;
         while (c1 < KreirajBoje.Length)
         {
-            int r = Mathf.FloorToInt((float)UnityEngine.Random.Range(1, 4));
-            int p = Mathf.FloorToInt((float)UnityEngine.Random.Range(0, Bubbles.Length));
+            int r = Mathf.FloorToInt(UnityEngine.Random.Range(1, 4));
+            int p = Mathf.FloorToInt(UnityEngine.Random.Range(0, Bubbles.Length));
             for (int i = 0; i < r; i++)
             {
                 if (c1 < KreirajBoje.Length)
@@ -2994,7 +2994,7 @@ public class Game : MonoBehaviour
                         bbnew.name = popuni.transform.name.Remove(0, 1);
                         bbnew.transform.parent = null;
                         bbnew.transform.position = new Vector3(1000, 1000, 0);
-                        Bubble2 bbnewB = (Bubble2)bbnew.GetComponent<Bubble2>();
+                        Bubble2 bbnewB = bbnew.GetComponent<Bubble2>();
                         bbnewB.RB = pomRB;
                         bbnewB.PrefNo = nextPref;
                         bbnewB.Red = 0;
@@ -3032,7 +3032,7 @@ public class Game : MonoBehaviour
             item.transform.parent = popuniNew.transform;
             item.transform.localPosition = Vector3.zero;
             item.tag = "bubble";
-            Bubble2 bbnewB = (Bubble2)item.GetComponent<Bubble2>();
+            Bubble2 bbnewB = item.GetComponent<Bubble2>();
             bbnewB.enabled = true;
             Game.raspored.Add(item.name, bbnewB);
             bbnewB.PopuniSusede();
