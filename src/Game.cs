@@ -916,7 +916,6 @@ public class Game : MonoBehaviour
                             // Renamed so Find by slot number no longer reaches the destroyed
                             // bubble.
                             b.name = b.name + "HMR";
-                            string str = rNorm;
                             if (!TestEndGame())
                             {
                                 TestIslands();
@@ -2952,8 +2951,7 @@ public class Game : MonoBehaviour
 
         int startI = FirstRowOdd ? 1 : 0;
 
-        int no = NEven + startI;
-        int[] KreirajBoje = new int[no];
+        int[] KreirajBoje = new int[NEven + startI];
         int c1 = 0;
         while (c1 < KreirajBoje.Length)
         {
