@@ -1448,12 +1448,12 @@ public class Game : MonoBehaviour
                                 bbl.name = poz.transform.name.Remove(0, 1);
                                 bbl.transform.parent = poz.transform;
                                 bbl.transform.localPosition = Vector3.zero;
-                                Bubble2 tntB = bbl.GetComponent<Bubble2>();
-                                tntB.RB = CountP;
-                                tntB.PrefNo = bn;
-                                tntB.Red = redProvera;
-                                tntB.Kolona = kolonaProvera;
-                                raspored.Add(bbl.name, tntB);
+                                Bubble2 bblB = bbl.GetComponent<Bubble2>();
+                                bblB.RB = CountP;
+                                bblB.PrefNo = bn;
+                                bblB.Red = redProvera;
+                                bblB.Kolona = kolonaProvera;
+                                raspored.Add(bbl.name, bblB);
                             }
 
                             // RC cells are also run through OdaberiBoju; int parse fails for "RC",
@@ -1464,15 +1464,15 @@ public class Game : MonoBehaviour
                                 bbl.name = poz.transform.name.Remove(0, 1);
                                 bbl.transform.parent = poz.transform;
                                 bbl.transform.localPosition = Vector3.zero;
-                                Bubble2 tntB = bbl.GetComponent<Bubble2>();
-                                tntB.RB = CountP;
-                                tntB.PrefNo = 1000;
-                                tntB.Red = redProvera;
-                                tntB.Kolona = kolonaProvera;
-                                tntB.bPet = true;
+                                Bubble2 bblB = bbl.GetComponent<Bubble2>();
+                                bblB.RB = CountP;
+                                bblB.PrefNo = 1000;
+                                bblB.Red = redProvera;
+                                bblB.Kolona = kolonaProvera;
+                                bblB.bPet = true;
                                 bbl.GetComponent<SpriteRenderer>().enabled = false;
                                 bbl.transform.GetComponent<SpriteRenderer>().enabled = false;
-                                raspored.Add(bbl.name, tntB);
+                                raspored.Add(bbl.name, bblB);
                             }
                             else if (bbls[kolonaProvera] == "TNT")
                             {
@@ -1781,7 +1781,7 @@ public class Game : MonoBehaviour
             Monkey.NewState = Monkey.CharacterState.HappyWin;
             bEndGame = true;
             ShootLeftBubbles();
-            List<string> lrkvj = new List<string>();
+            List<string> keysToRemove = new List<string>();
             // Keys are collected and removed after the loop, since a dictionary cannot change
             // while it is enumerated.
             foreach (KeyValuePair<string, Bubble2> kosulja in raspored)
@@ -1803,11 +1803,11 @@ public class Game : MonoBehaviour
                 bbl2.GetComponent<Rigidbody2D>().fixedAngle = true;
                 bbl2.IzbaciIzListeSuseda(bbl2);
                 bbl2.bIzolovan = true;
-                lrkvj.Add(kosulja.Key);
+                keysToRemove.Add(kosulja.Key);
                 bbl2.transform.GetComponent<SpriteRenderer>().sortingOrder = 60;
                 bbl2.gameObject.tag = "freeB";
             }
-            foreach (var item in lrkvj)
+            foreach (var item in keysToRemove)
             {
                 raspored.Remove(item);
             }
@@ -1830,7 +1830,7 @@ public class Game : MonoBehaviour
             Monkey.NewState = Monkey.CharacterState.HappyWin;
             bEndGame = true;
             ShootLeftBubbles();
-            List<string> lrkvj = new List<string>();
+            List<string> keysToRemove = new List<string>();
             foreach (KeyValuePair<string, Bubble2> kosulja in raspored)
             {
                 Bubble2 bbl2 = kosulja.Value;
@@ -1848,11 +1848,11 @@ public class Game : MonoBehaviour
                 bbl2.GetComponent<Rigidbody2D>().fixedAngle = true;
                 bbl2.IzbaciIzListeSuseda(bbl2);
                 bbl2.bIzolovan = true;
-                lrkvj.Add(kosulja.Key);
+                keysToRemove.Add(kosulja.Key);
                 bbl2.transform.GetComponent<SpriteRenderer>().sortingOrder = 60;
                 bbl2.gameObject.tag = "freeB";
             }
-            foreach (var item in lrkvj)
+            foreach (var item in keysToRemove)
             {
                 raspored.Remove(item);
             }
@@ -1941,7 +1941,7 @@ public class Game : MonoBehaviour
             Monkey.NewState = Monkey.CharacterState.HappyWin;
             bEndGame = true;
 
-            List<string> lrkvj = new List<string>();
+            List<string> keysToRemove = new List<string>();
             foreach (KeyValuePair<string, Bubble2> kosulja in raspored)
             {
                 Bubble2 bbl2 = kosulja.Value;
@@ -1958,11 +1958,11 @@ public class Game : MonoBehaviour
                 bbl2.GetComponent<Rigidbody2D>().fixedAngle = true;
                 bbl2.IzbaciIzListeSuseda(bbl2);
                 bbl2.bIzolovan = true;
-                lrkvj.Add(kosulja.Key);
+                keysToRemove.Add(kosulja.Key);
                 bbl2.transform.GetComponent<SpriteRenderer>().sortingOrder = 60;
                 bbl2.gameObject.tag = "freeB";
             }
-            foreach (var item in lrkvj)
+            foreach (var item in keysToRemove)
             {
                 raspored.Remove(item);
             }
@@ -2068,8 +2068,8 @@ public class Game : MonoBehaviour
             Temena.Clear();
         }
 
-        Bubble2 bool_bbl = null;
-        List<string> lrkj = new List<string>();
+        Bubble2 tntBbl = null;
+        List<string> keysToRemove = new List<string>();
         foreach (KeyValuePair<string, Bubble2> kosulja in raspored)
         {
             if (kosulja.Value.bIzolovan)
@@ -2095,23 +2095,23 @@ public class Game : MonoBehaviour
                     bbl2.IzbaciIzListeSuseda(bbl2);
 
                     bbl2.transform.GetComponent<SpriteRenderer>().sortingOrder = 60;
-                    lrkj.Add(kosulja.Key);
+                    keysToRemove.Add(kosulja.Key);
                 }
                 else
                 {
-                    bool_bbl = bbl2;
+                    tntBbl = bbl2;
                 }
                 bbl2.gameObject.tag = "freeB";
 
             }
         }
 
-        if (bool_bbl != null)
+        if (tntBbl != null)
         {
-            bool_bbl.AktivirajTNT(bool_bbl);
+            tntBbl.AktivirajTNT(tntBbl);
         }
 
-        foreach (var item in lrkj)
+        foreach (var item in keysToRemove)
         {
             raspored.Remove(item);
         }
@@ -2167,8 +2167,8 @@ public class Game : MonoBehaviour
             Temena.Clear();
         }
 
-        Bubble2 bool_bbl = null;
-        List<string> lrkj = new List<string>();
+        Bubble2 tntBbl = null;
+        List<string> keysToRemove = new List<string>();
         foreach (KeyValuePair<string, Bubble2> kosulja in raspored)
         {
             if (kosulja.Value.bIzolovan)
@@ -2192,23 +2192,23 @@ public class Game : MonoBehaviour
                     bbl2.IzbaciIzListeSuseda(bbl2);
 
                     bbl2.transform.GetComponent<SpriteRenderer>().sortingOrder = 60;
-                    lrkj.Add(kosulja.Key);
+                    keysToRemove.Add(kosulja.Key);
                 }
                 else
                 {
-                    bool_bbl = bbl2;
+                    tntBbl = bbl2;
                 }
                 bbl2.gameObject.tag = "freeB";
 
             }
         }
 
-        if (bool_bbl != null)
+        if (tntBbl != null)
         {
-            bool_bbl.AktivirajTNT(bool_bbl);
+            tntBbl.AktivirajTNT(tntBbl);
         }
 
-        foreach (var item in lrkj)
+        foreach (var item in keysToRemove)
         {
             raspored.Remove(item);
         }
@@ -2267,8 +2267,8 @@ public class Game : MonoBehaviour
             Temena.Clear();
         }
 
-        Bubble2 bool_bbl = null;
-        List<string> lrkj = new List<string>();
+        Bubble2 tntBbl = null;
+        List<string> keysToRemove = new List<string>();
         foreach (KeyValuePair<string, Bubble2> kosulja in raspored)
         {
             if (kosulja.Value.bIzolovan)
@@ -2291,23 +2291,23 @@ public class Game : MonoBehaviour
                     Spojeno.Remove(bbl2);
                     bbl2.IzbaciIzListeSuseda(bbl2);
                     bbl2.transform.GetComponent<SpriteRenderer>().sortingOrder = 60;
-                    lrkj.Add(kosulja.Key);
+                    keysToRemove.Add(kosulja.Key);
                 }
                 else
                 {
-                    bool_bbl = bbl2;
+                    tntBbl = bbl2;
                 }
                 bbl2.gameObject.tag = "freeB";
 
             }
         }
 
-        if (bool_bbl != null)
+        if (tntBbl != null)
         {
-            bool_bbl.AktivirajTNT(bool_bbl);
+            tntBbl.AktivirajTNT(tntBbl);
         }
 
-        foreach (var item in lrkj)
+        foreach (var item in keysToRemove)
         {
             raspored.Remove(item);
         }
@@ -2358,8 +2358,8 @@ public class Game : MonoBehaviour
             Temena.Clear();
         }
 
-        Bubble2 bool_bbl = null;
-        List<string> lrkj = new List<string>();
+        Bubble2 tntBbl = null;
+        List<string> keysToRemove = new List<string>();
         foreach (KeyValuePair<string, Bubble2> kosulja in raspored)
         {
             if (kosulja.Value.bIzolovan)
@@ -2382,22 +2382,22 @@ public class Game : MonoBehaviour
                     Spojeno.Remove(bbl2);
                     bbl2.IzbaciIzListeSuseda(bbl2);
                     bbl2.transform.GetComponent<SpriteRenderer>().sortingOrder = 60;
-                    lrkj.Add(kosulja.Key);
+                    keysToRemove.Add(kosulja.Key);
                 }
                 else
                 {
-                    bool_bbl = bbl2;
+                    tntBbl = bbl2;
                 }
                 bbl2.gameObject.tag = "freeB";
             }
         }
 
-        if (bool_bbl != null)
+        if (tntBbl != null)
         {
-            bool_bbl.AktivirajTNT(bool_bbl);
+            tntBbl.AktivirajTNT(tntBbl);
         }
 
-        foreach (var item in lrkj)
+        foreach (var item in keysToRemove)
         {
             raspored.Remove(item);
         }
